@@ -591,6 +591,24 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI {
                 return ResourceManager.GetString("DetachAFramework", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Detach a module....
+        /// </summary>
+        public static string DetachAModule {
+            get {
+                return ResourceManager.GetString("DetachAModule", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Detach a data....
+        /// </summary>
+        public static string DetachAData {
+            get {
+                return ResourceManager.GetString("DetachAData", resourceCulture);
+            }
+        }
 
 				/// <summary>
         ///   Looks up a localized string similar to Detaching.

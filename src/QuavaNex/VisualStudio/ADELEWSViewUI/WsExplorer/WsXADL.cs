@@ -140,7 +140,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.WsExplorer
 			AdlAdeleServices lAdelServices = AdlAdeleServices.Instance;
             module = newmodule as AdlModule;
 			if (lAdelServices.AdlDico.ContainsKey(module.LsFwId))
-				this.Icon = @"//application:,,,/ADELEWSViewUI;component/Resources/scm_adlmodule.gif";
+				this.Icon = @"pack://application:,,,/ADELEWSViewUI;component/Resources/scm_adlmodule.gif";
             this.DisplayName = module.Name;
         }
 
@@ -301,7 +301,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.WsExplorer
         {
             workspace = assocElement as AdlWorkSpace;
             AssocElement = assocElement;
-            this.Icon = @"//application:,,,/ADELEWSViewUI;component/Resources/scm_adlworkspace.gif";
+            this.Icon = @"pack://application:,,,/ADELEWSViewUI;component/Resources/scm_adlworkspace.gif";
             this.DisplayName = workspace.Name;
         }
 
