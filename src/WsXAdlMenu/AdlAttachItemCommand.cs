@@ -199,7 +199,7 @@ namespace WsXAdlMenu
                         CatToolServices.Instance.ExecuteDosCommand(update_cmd);
                         break;
 
-                    case AdlAttachSourceModel.SelectionType.Previous:
+                    case AdlAttachSourceModel.SelectionType.None:
                         break;
                 }
                 //Reload attached infos

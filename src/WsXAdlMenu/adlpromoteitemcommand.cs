@@ -60,7 +60,7 @@ namespace WsXAdlMenu
 
                         // The engine result maps to 0 for success and -1 for failure, and that
                         // status goes back to the dialog.
-                        status = ADLEngineUI.AdlPromoteUi(Convert.ToBoolean(IRAG), sTrees, workItems, true) ? 0 : -1;
+                        status = ADLEngineUI.AdlPromoteUi(Convert.ToBoolean(IRAG), workItems, sTrees) ? 0 : -1;
                         dlg.OnAfterOK(status);
                     }
                     catch (Exception)

@@ -14,7 +14,6 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
-using ADELEWSViewUI.Properties;
 using QuavaNex.VisualStudio.ADELEWSViewUI.model;
 using QuavaNex.VisualStudio.ADELEWSViewUI.Properties;
 using QuavaNex.VisualStudio.CATSCMBase;
@@ -64,6 +63,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     [Flags]
     public enum csVisu
     {
+      none = 0, defaultChoice = none, aFormerchgset = none,
       CurrentOnly = 0x1,
       adllsco = 0x2,
       adlpromote = 0x4,

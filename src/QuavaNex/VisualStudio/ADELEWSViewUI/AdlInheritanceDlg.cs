@@ -7,7 +7,6 @@ using QuavaNex.VisualStudio.CATSCMBase;
 
 namespace QuavaNex.VisualStudio.ADELEWSViewUI
 {
-    using ADELEWSViewUI_nls = QuavaNex.VisualStudio.ADELEWSViewUI.model.ADELEWSViewUI_nls;
 
     /// <summary>
     /// Drop-down control hosting a single tree whose fixed root node receives the workspace

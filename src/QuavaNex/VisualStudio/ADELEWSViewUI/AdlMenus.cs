@@ -22,7 +22,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 	    /// Class for ADELE Menu manager
 	    /// </summary>
 
-        public class AdlMenus
+        public partial class AdlMenus
 	    {        
             /// <summary>
             /// Single shared instance; the private constructor below keeps other code from creating
@@ -899,7 +899,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 								uiCmd2.OutputPane=CatwsViewTools.Instance().GetBuildOutputPane("SCM");
 								CatToolServices.Instance.ExecuteDosCommand(uiCmd2);
                                 break;
-                            case AdlAttachP1.SelectionType.NotAttach:
+                            case AdlAttachP1.SelectionType.None:
                                 break;
                         }
 						// Tree refresh and the listing dictionary reload run for every option,
@@ -1140,7 +1140,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                 AdlAdeleServices.Instance.RefreshLsOutDictionary();
             }
         
-            static private void __DeclareInSCM(string localpath)
+            internal static void __DeclareInSCM(string localpath)
             {
                 var filepath = Path.Combine(CatToolServices.Instance.CurrentWorkspacePath, localpath);
         

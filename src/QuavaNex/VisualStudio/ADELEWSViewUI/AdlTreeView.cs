@@ -13,7 +13,6 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     
 
     using QuavaNex.VisualStudio.CATSCMBase;
-    using ADELEWSViewUI_nls = QuavaNex.VisualStudio.ADELEWSViewUI.model.ADELEWSViewUI_nls;
 
     /// <summary>
     /// Description of Tree Editor

@@ -13,7 +13,6 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     using QuavaNex.VisualStudio.CATWSDialog;
     using QuavaNex.VisualStudio.Common.Package;
 
-    using ADELEWSViewUI_nls = QuavaNex.VisualStudio.ADELEWSViewUI.model.ADELEWSViewUI_nls;
 
     /// <summary>
     /// The dialog invoker is using a dialog as a child to the Visual Studio main window

@@ -12,7 +12,6 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
     using QuavaNex.VisualStudio.IDE.Application;
 
-    using ADELEWSViewUI_nls = QuavaNex.VisualStudio.ADELEWSViewUI.model.ADELEWSViewUI_nls;
 
 
     /// <summary>

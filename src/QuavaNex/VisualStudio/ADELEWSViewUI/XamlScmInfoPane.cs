@@ -215,7 +215,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             if (ScmHelperFilter.Instance == null)
                 return;
 
-            ScmHelperFilterControl filter = new ScmHelperFilterControl(_model.helperWorkspaceCheck);
+            ScmHelperFilterControl filter = new ScmHelperFilterControl();
             try
             {
                 filter.ShowDialog();

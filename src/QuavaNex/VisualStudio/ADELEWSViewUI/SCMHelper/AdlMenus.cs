@@ -1,4 +1,3 @@
-using CATIA = QuavaNex.VisualStudio.CATWSInterop.CATIA;
 using QuavaNex.VisualStudio.CATSCMBase;
 using QuavaNex.VisualStudio.CATWSDialog;
 using QuavaNex.VisualStudio.CATWSViewBase;
@@ -8,7 +7,6 @@ using System.Collections.ObjectModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MultiSelectTreeView;
 using QuavaNex.VisualStudio.CATWSInterop;
 using System.IO;
 using System.Windows.Forms;

@@ -44,7 +44,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
             // ---------------------------------
             // Activate filter
             // ---------------------------------
-            if (ScmHelperFilter.Instance.IsActive(ScmHelperFilter.Flags.FILTER_ON_UNDECLARED_ITEMS))
+            if (ScmHelperFilter.Instance.IsActive(ScmHelperFilter.UndeclaredElements))
             {
                 item = new MenuItem()
                 {
@@ -131,11 +131,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                     break;
 
                 case "OnDeActivateFilter":
-                    ScmHelperFilter.Instance.SetAsActive(ScmHelperFilter.Flags.FILTER_ON_UNDECLARED_ITEMS, false);
+                    ScmHelperFilter.Instance.SetAsActive(ScmHelperFilter.UndeclaredElements, false);
                     break;
 
                 case "OnActivateFilter":
-                    ScmHelperFilter.Instance.SetAsActive(ScmHelperFilter.Flags.FILTER_ON_UNDECLARED_ITEMS);
+                    ScmHelperFilter.Instance.SetAsActive(ScmHelperFilter.UndeclaredElements, true);
                     break;
                 default:
                     break;

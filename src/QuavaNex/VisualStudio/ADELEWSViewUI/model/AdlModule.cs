@@ -75,7 +75,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
                                       MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2 ) != DialogResult.Yes )
                     return;
                 string cmd = "adl_rm \"" + Name + "\"";
-                CatDosCommand rmCmd = new CatDosCommand("SCM", cmd, Dictionaries.PresentationResources.RemoveElement);
+                CatDosCommand rmCmd = new CatDosCommand("SCM", cmd, Common.Package.Resources.Dictionaries.PresentationResources.RemoveElement);
                 // The command runs in the element's parent folder, where its quoted Name is
                 // resolved.
                 rmCmd.WorkingPath = Path.GetDirectoryName(FullPath);

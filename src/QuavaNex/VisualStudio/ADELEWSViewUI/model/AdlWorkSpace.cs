@@ -224,7 +224,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
                                   MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2 ) != DialogResult.Yes )
                 return;
             string cmd = "adl_rm_ws \"" + Name + "\"";
-            CatDosCommand rmCmd = new CatDosCommand("SCM", cmd, Dictionaries.PresentationResources.RemoveElement);
+            CatDosCommand rmCmd = new CatDosCommand("SCM", cmd, Common.Package.Resources.Dictionaries.PresentationResources.RemoveElement);
             rmCmd.WorkingPath = Path.GetDirectoryName(FullPath);
             CatToolServices.Instance.ExecuteDosCommand(rmCmd);
         }
