@@ -59,13 +59,35 @@ namespace Microsoft.VisualStudio
         /// <summary>Loads every package class of the assembly, sites it and lets it initialize.</summary>
         public void LoadPackages(Assembly assembly)
         {
-            foreach (Type t in assembly.GetTypes().Where(t => typeof(Package).IsAssignableFrom(t) && !t.IsAbstract))
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                // Types that need what this machine lacks (WPF under Mono) are passed over.
+                types = ex.Types.Where(t => t != null).ToArray();
+            }
+            foreach (Type t in types.Where(IsPackage))
             {
                 _toolWindowTypes.AddRange(t.GetCustomAttributes(typeof(ProvideToolWindowAttribute), true)
                     .Cast<ProvideToolWindowAttribute>().Select(a => a.ToolType));
                 var package = (Package)Activator.CreateInstance(t);
                 Packages.Add(package);
                 package.SetSite(this);
+            }
+        }
+
+        private static bool IsPackage(Type type)
+        {
+            try
+            {
+                return typeof(Package).IsAssignableFrom(type) && !type.IsAbstract;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
             }
         }
 
