@@ -94,7 +94,7 @@ namespace Microsoft.VisualStudio.Shell
 
         protected Package()
         {
-            _services = new ServiceContainer(_globalProvider);
+            _services = new ServiceContainer();
         }
 
         /// <summary>The host hands itself in, then the package initializes.</summary>

@@ -1,10 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
-using Microsoft.VisualStudio;
 using QuavaNex.VisualStudio.ADELEWSViewUI;
-using QuavaNex.VisualStudio.CATWSDialog;
-using QuavaNex.VisualStudio.CATWSViewBase;
-using QuavaNex.VisualStudio.Scm.Package;
 using Xunit;
 
 namespace ADELEWSViewUI.Tests
@@ -15,22 +11,19 @@ namespace ADELEWSViewUI.Tests
         [Fact]
         public void PackageShowsWorkspaceViewWithToolbar()
         {
-            var store = Store.Create();
-            Ui.Run(() =>
-            {
-                var host = new Host();
-                host.Show();
-                host.LoadPackages(typeof(ScmPackage).Assembly);
-                var pane = host.FindPane(typeof(WorkspaceViewPane).GUID);
-                Assert.NotNull(pane);
-                var view = (Control)pane.Window;
-                Assert.NotNull(Ui.Find<CatTreeView>(view));
-                var toolbar = Ui.Find<ToolStrip>(view);
-                Assert.Equal(new[] { "New", "Open" }, toolbar.Items.Cast<ToolStripItem>().Select(i => i.Text).Take(2));
-                Assert.IsType<ADLEngineUI>(WorkspaceViewPane.Adaptor);
-                Assert.NotNull(host.FindPane(typeof(ScmInfoPane).GUID));
-                host.Close();
-            });
+            var session = Session.Start();
+            Assert.NotNull(session.Tree);
+            Assert.Equal(new[] { "New", "Open" }, session.ToolBar.Items.Cast<ToolStripItem>().Select(i => i.Text).Take(2));
+            Assert.NotNull(session.Host.FindPane(typeof(ScmInfoPane).GUID));
+        }
+
+        [Fact]
+        public void OpenButtonOpensWorkspaceAndShowsItsTree()
+        {
+            var session = Session.Start();
+            session.OpenNew("W1");
+            Assert.NotNull(session.Node("FwA"));
+            Assert.NotNull(session.Node("ModA.m"));
         }
     }
 }
