@@ -19,7 +19,7 @@ using Microsoft.VisualStudio.Shell.Interop;
 
 namespace Microsoft.VisualStudio
 {
-    public class Host : Form, IServiceContainer, IVsUIShell, SVsUIShell, IVsOutputWindow, SVsOutputWindow, ITrackSelection, STrackSelection, DTE2, EnvDTE.Windows,
+    public class Host : Form, IServiceContainer, IVsUIShell, SVsUIShell, IVsOutputWindow, SVsOutputWindow, ITrackSelection, STrackSelection, IVsStatusbar, SVsStatusbar, DTE2, EnvDTE.Windows,
         Solution, Projects, ToolWindows, OutputWindow, OutputWindowPanes
     {
         public static readonly Guid OutputWindowGuid = new Guid("{34e76e81-ee4a-11d0-ae2e-00a0c90fffc3}");
@@ -37,6 +37,7 @@ namespace Microsoft.VisualStudio
         public TabControl ToolTabs { get; } = new TabControl { Dock = DockStyle.Fill };
         public TabControl OutputTabs { get; } = new TabControl { Dock = DockStyle.Fill };
         public PropertyGrid Properties { get; } = new PropertyGrid { Dock = DockStyle.Fill };
+        public ToolStripStatusLabel Status { get; } = new ToolStripStatusLabel();
         public string SolutionFile { get; private set; }
 
         public Host()
@@ -51,8 +52,12 @@ namespace Microsoft.VisualStudio
             main.Panel1.Controls.Add(top);
             main.Panel2.Controls.Add(OutputTabs);
             Controls.Add(main);
+            var statusStrip = new StatusStrip();
+            statusStrip.Items.Add(Status);
+            Controls.Add(statusStrip);
             foreach (var service in new[] { typeof(SVsUIShell), typeof(IVsUIShell), typeof(SVsOutputWindow), typeof(IVsOutputWindow),
-                                            typeof(STrackSelection), typeof(ITrackSelection), typeof(DTE), typeof(DTE2) })
+                                            typeof(STrackSelection), typeof(ITrackSelection), typeof(SVsStatusbar), typeof(IVsStatusbar),
+                                            typeof(DTE), typeof(DTE2) })
                 _services.AddService(service, this);
         }
 
@@ -259,6 +264,20 @@ namespace Microsoft.VisualStudio
         {
             Properties.SelectedObjects = pSC == null || pSC.SelectedObjects == null
                 ? new object[0] : pSC.SelectedObjects.Cast<object>().ToArray();
+            return VSConstants.S_OK;
+        }
+        #endregion
+
+        #region status bar
+        public int SetText(string pszText)
+        {
+            Status.Text = pszText;
+            return VSConstants.S_OK;
+        }
+
+        public int Progress(ref uint pdwCookie, int fInProgress, string pwszLabel, uint nComplete, uint nTotal)
+        {
+            Status.Text = fInProgress == 0 ? "" : pwszLabel + " " + nComplete + "/" + nTotal;
             return VSConstants.S_OK;
         }
         #endregion

@@ -29,6 +29,13 @@ namespace Microsoft.VisualStudio.Shell.Interop
     public interface SVsUIShell { }
     public interface SVsOutputWindow { }
     public interface STrackSelection { }
+    public interface SVsStatusbar { }
+
+    public interface IVsStatusbar
+    {
+        int SetText(string pszText);
+        int Progress(ref uint pdwCookie, int fInProgress, string pwszLabel, uint nComplete, uint nTotal);
+    }
 
     public enum __VSFINDTOOLWIN
     {

@@ -1,25 +1,15 @@
-// The status bar text of the source-control view.
-using System;
+// The status bar text of the source-control view, shown in the host's status bar.
+using Microsoft.VisualStudio.Shell;
+using Microsoft.VisualStudio.Shell.Interop;
 
 namespace QuavaNex.VisualStudio.CATSCMBase
 {
     /// <summary>
-    /// Status text and progress that the host shows in its status bar; the host listens to
-    /// <see cref="StatusChanged"/>.
+    /// Status text and progress, handed to the host's status bar service.
     /// </summary>
     public static class CatInfoDlgManager
     {
         private static readonly CatStatusBar Bar = new CatStatusBar();
-        private static string _text = "";
-
-        /// <summary>Raised when the text or the progress changes.</summary>
-        public static event EventHandler StatusChanged;
-
-        /// <summary>The status text shown.</summary>
-        public static string Text
-        {
-            get { return _text; }
-        }
 
         /// <summary>The progress part of the status bar.</summary>
         public static CatStatusBar StatusBar
@@ -30,22 +20,21 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         /// <summary>Shows a text in the status bar.</summary>
         public static void UpdateStatusBar(string text)
         {
-            _text = text ?? "";
-            OnStatusChanged();
+            var host = HostStatusBar;
+            if (host != null)
+                host.SetText(text ?? "");
         }
 
         /// <summary>Empties the status text.</summary>
         public static void ClearStatusBar()
         {
-            _text = "";
-            OnStatusChanged();
+            UpdateStatusBar("");
         }
 
-        internal static void OnStatusChanged()
+        /// <summary>The host's status bar, null without a host.</summary>
+        internal static IVsStatusbar HostStatusBar
         {
-            EventHandler handler = StatusChanged;
-            if (handler != null)
-                handler(null, EventArgs.Empty);
+            get { return Package.GetGlobalService(typeof(SVsStatusbar)) as IVsStatusbar; }
         }
     }
 }

@@ -30,14 +30,6 @@ namespace QuavaNex.VisualStudio.CATWSInterop
             return TheInstance;
         }
 
-        /// <summary>Asks the listeners of <see cref="RequestScmCommand"/> to carry out a command.</summary>
-        public void SendRequestEvent(ScmEventArgs args)
-        {
-            EventHandler<ScmEventArgs> handler = RequestScmCommand;
-            if (handler != null)
-                handler(this, args);
-        }
-
         /// <summary>Tells the listeners that a command is about to run.</summary>
         public void SendBeforeEvent(ScmEventArgs args)
         {
