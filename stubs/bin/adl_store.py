@@ -326,13 +326,19 @@ def c_rm_ws(c):
 def c_ds_ws(c):
     ws = load(c, c.pos[0]) if c.pos else cur(c)
     f = ws['flags']
-    emit(c, [';'.join(['_WS', ws['name'], ws['dir'], ws['created'], ws['user'], ','.join(ws['trees']) or '-',
-                       'ACTIVE', str(len(ws['elems'])), ws.get('parent') or '-', 'IMAGE',
-                       ws.get('photo') or ws['created'], str(len(ws['cos'])), str(len(ws['css'])),
-                       'SYNC_CMD_FORBIDDEN' if 'SYNC_CMD_FORBIDDEN' in f else 'SYNC_CMD_ALLOWED',
-                       'PROMOTE_CMD_FORBIDDEN' if 'PROMOTE_CMD_FORBIDDEN' in f else 'PROMOTE_CMD_ALLOWED',
-                       ws.get('synced') or 'NEVER_SYNCED'])]
-         + ['__IMAGE_IN_TREE;%s;%s' % (ws['name'], t) for t in ws['trees']])
+    # One _WS line per tree image (field 3 = the tree), each followed by its __WS_STATUS line.
+    sync = 'NOT_SYNCHRONIZED' if ws.get('parent') and incoming(c, ws)[1] else 'SYNCHRONIZED'
+    pub = 'NOT_PUBLISHED' if any(e.get('chg') and not e.get('pub') for e in ws['elems'].values()) else 'PUBLISHED'
+    lines = []
+    for t in ws['trees'] or ['-']:
+        lines += [';'.join(['_WS', ws['name'], ws['dir'], t, ws['user'], ','.join(ws['trees']) or '-',
+                            'ACTIVE', str(len(ws['elems'])), ws.get('parent') or '-', 'IMAGE',
+                            ws.get('photo') or ws['created'], str(len(ws['cos'])), str(len(ws['css'])),
+                            'SYNC_CMD_FORBIDDEN' if 'SYNC_CMD_FORBIDDEN' in f else 'SYNC_CMD_ALLOWED',
+                            'PROMOTE_CMD_FORBIDDEN' if 'PROMOTE_CMD_FORBIDDEN' in f else 'PROMOTE_CMD_ALLOWED',
+                            ws.get('synced') or 'NEVER_SYNCED']),
+                  '__WS_STATUS;%s;%s;%s' % (sync, pub, 'NOT_PROMOTED' if pending(ws, t) else 'PROMOTED')]
+    emit(c, lines + ['__IMAGE_IN_TREE;%s;%s' % (ws['name'], t) for t in ws['trees']])
 
 # ---------------------------------------------------------------- frameworks
 def c_ls_fw(c):
@@ -352,8 +358,9 @@ def c_ls_fw(c):
             raise Fail('#ERR# %s is not a framework or module here' % w, out=True)
     if want:
         objs = [r for r in objs if any(r == w or (c.has('-mod') and r.startswith(w + '/')) for w in want)]
+    # FULLPATH;TYPE;LOCAL|0;owner;tree (the tree that supplies the object, as -tree takes it)
     emit(c, [';'.join([r, m[r][0]['type'], 'LOCAL' if mine and live(mine, r) else '0',
-                       m[r][0].get('resp') or '-', m[r][1]]) for r in objs])
+                       m[r][0].get('resp') or '-', m[r][0].get('tree') or '-']) for r in objs])
 
 def c_attach(c):
     ws = cur(c)
@@ -552,7 +559,7 @@ def c_mv(c):
     src, dst = relp(c, ws, c.pos[0]), relp(c, ws, c.pos[1])
     if not src or not live(ws, src):
         raise Fail('#ERR# adl_mv: %s is not declared in workspace %s' % (src or c.pos[0], ws['name']))
-    if not dst or live(ws, dst) or os.path.exists(img(ws, dst)):
+    if not dst or live(ws, dst) or os.path.isdir(img(ws, dst)):
         raise Fail('#ERR# adl_mv: destination %s already exists' % (dst or c.pos[1]))
     if not os.path.exists(img(ws, src)):
         raise Fail('#ERR# adl_mv: %s is missing on disk' % img(ws, src))
@@ -612,19 +619,19 @@ def c_chk(c):
             continue
         if e['type'] != 'FILE':
             if not os.path.isdir(p):
-                P(6, 'Declared directory missing on disk', rel)
+                P(4, 'Declared directory missing on disk', rel)
             continue
         data = read(p)
         if data is None:
-            P(6, 'Declared element missing on disk', rel)
+            P(4, 'Declared element missing on disk', rel)
             continue
         co, same = rel in ws['cos'], data == read(vpath(c, ws['name'], rel))
         if not co and not same:
             P(2, 'Element writable and modified but not checked out', rel)
         if co and same:
-            P(4, 'Element checked out but not modified', rel)
+            P(3, 'Element checked out but not modified', rel)
         if e.get('ftype') == 'txt' and data and not data.endswith(b'\n'):
-            P(3, 'Missing end of line at end of text file', rel)
+            P(9, 'Missing end of line at end of text file', rel)
     dirs = [r for r, e in E.items() if e['type'] != 'FILE' and not e.get('removed')]
     for d, subdirs, files in os.walk(ws['dir']):
         subdirs.sort()
@@ -633,14 +640,16 @@ def c_chk(c):
         inside = any(rd == x or rd.startswith(x + '/') for x in dirs)
         for n in subdirs:
             r = rd + '/' + n if rd else n
-            if inside and not live(ws, r):
-                P(9, 'Directory not declared', r)
+            if inside and not live(ws, r) and live(ws, rd) and E[rd]['type'] == 'FRAMEWORK':
+                P(7, 'Directory of a framework is not a module', r)
+            elif inside and not live(ws, r):
+                P(1, 'Directory not declared', r)
         for n in sorted(files):
             r = rd + '/' + n if rd else n
             if live(ws, r):
                 continue
             if n.endswith('.bak') or n.endswith('~'):
-                P(7, 'Backup file present', r)
+                P(1, 'Backup file present', r)
             elif inside:
                 P(1, 'File not declared', r)
     for l in probs:

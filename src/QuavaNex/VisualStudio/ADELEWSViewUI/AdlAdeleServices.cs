@@ -205,6 +205,36 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                 return;
             AdlDico.Clear();
             UpdateElementStatus("");
+            UpdateWsInfo();
+        }
+
+        /// <summary>
+        /// Fills <see cref="AdlWsInfo"/> from adl_ls_fw: each framework, module or data attached to
+        /// the workspace (field 2 not "0") gives key = field 0 and value "owner;tree" (fields 3 and 4).
+        /// </summary>
+        private void UpdateWsInfo()
+        {
+            var tempFichier = CatToolServices.GetTempFile("WsInfo");
+            try
+            {
+                var dosCmd = new CatDosCommand("SCM", "adl_ls_fw -program -sep ; -out \"" + tempFichier + "\"", ADELEWSViewUI_nls.GetFrameworkStatus);
+                CatToolServices.Instance.ExecuteDosCommand(dosCmd);
+                AdlWsInfo.Clear();
+                foreach (var line in File.ReadAllLines(tempFichier))
+                {
+                    var fields = line.Split(';');
+                    if (fields.Length > 4 && fields[2] != "0")
+                        AdlWsInfo[fields[0]] = fields[3] + ";" + fields[4];
+                }
+            }
+            catch (Exception ex)
+            {
+                CatLogManager.SendMail(ex);
+            }
+            finally
+            {
+                File.Delete(tempFichier);
+            }
         }
 
         /// <summary>Updates element status within the <see cref="AdlAdeleServices.AdlDico"/> collection</summary>

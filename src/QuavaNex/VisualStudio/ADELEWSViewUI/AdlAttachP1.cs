@@ -47,14 +47,15 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             _wsNode = wsNode;
             InitializeComponent();
             HelpIndex = "3DS SCM Frameworks or Modules attachment";
-            // The initial framework name is not applied anywhere.
+            // A given framework name fills the name box.
             if (string.IsNullOrEmpty(fwName))
                 return;
+            _FwName.Text = fwName;
         }
 
         public void ForceFwRadio()
         {
-            _SyncRBtn.Select();
+            _FwRbn.Checked = true;
         }
 
         /// <summary>Indicates if the dialog can be finished with this pane.</summary>
