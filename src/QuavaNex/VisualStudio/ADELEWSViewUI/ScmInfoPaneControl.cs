@@ -448,9 +448,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         foreach (TreeNode tn in treeView1.Nodes[0].Nodes)
         {
           // Image index 4 is "Private.png" in imageList1, so only file nodes drawn with that icon,
-          // one level under each group, count as private checkouts.
+          // one level under each group or (classic view) directly under node 0, count as private
+          // checkouts.
           List<TreeNode> lTn = tn.Nodes.Cast<TreeNode>().Where(tnI => tnI.ImageIndex == 4).ToList();
           if (lTn.Count > 0) selNodes.AddRange(lTn);
+          else if (tn.ImageIndex == 4) selNodes.Add(tn);
         }
         if (selNodes.Count < 1)
         {
@@ -694,6 +696,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       // When the dialog is cancelled, the dialog is not disposed and the tree is not rebuilt.
       if (hp.ShowDialog() == DialogResult.Cancel) return;
       hp.Dispose();
+      // The combo follows the chosen view (the list button reads it); its handler, which would
+      // replace the chosen flags, is held off meanwhile.
+      tsCbChoice.SelectedIndexChanged -= tsCbChoice_SelectedIndexChanged;
+      tsCbChoice.SelectedIndex = (ADLEngineUI.csVisuOptions == ADLEngineUI.csVisu.defaultChoice) ? 0 : 1;
+      tsCbChoice.SelectedIndexChanged += tsCbChoice_SelectedIndexChanged;
       SwitchTree();
 
     }
