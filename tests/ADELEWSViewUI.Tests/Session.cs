@@ -22,8 +22,6 @@ namespace ADELEWSViewUI.Tests
         public static Session Start()
         {
             var session = new Session { Store = Store.Create() };
-            // The workspace environment of an earlier test names its own store.
-            QuavaNex.VisualStudio.CATSCMBase.CatToolServices.Instance.OverWriteEnvironment("");
             Ui.ClearAnswers();
             Ui.Run(() =>
             {

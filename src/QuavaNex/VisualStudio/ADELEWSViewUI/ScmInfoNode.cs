@@ -31,11 +31,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
         public ScmInfoNode(string path)
         {
-            // RelativePath, Text and Tag start equal; handlers read Tag or RelativePath to build
-            // workspace paths.
+            // RelativePath, Text, Tag and Name start equal; handlers read Tag or RelativePath to
+            // build workspace paths, and Name to select nodes by file name or change-set id.
             RelativePath = path;
             Text = path;
             Tag = path;
+            Name = path;
         }
 
         public override object Clone()
@@ -90,7 +91,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             }
 
             if ((this.MenuField & CoNodeCtxMenus.AdlRestore) == CoNodeCtxMenus.AdlRestore) ctxtMenu.Items.Add(AdlMenus.Adl_Restore_Item);
-            if ((this.MenuField & CoNodeCtxMenus.FilterTypes) == CoNodeCtxMenus.AdlForget) ctxtMenu.Items.Add(AdlMenus.Instance().Adl_ForgetChange_Item);
+            if ((this.MenuField & CoNodeCtxMenus.AdlForget) == CoNodeCtxMenus.AdlForget) ctxtMenu.Items.Add(AdlMenus.Instance().Adl_ForgetChange_Item);
 
             if ((this.MenuField & CoNodeCtxMenus.AdlMoveFrom) == CoNodeCtxMenus.AdlMoveFrom) ctxtMenu.Items.Add(AdlMenus.Instance().Adl_MoveFrom_Item);
             if ((this.MenuField & CoNodeCtxMenus.AdlMoveTo) == CoNodeCtxMenus.AdlMoveTo) ctxtMenu.Items.Add(AdlMenus.Instance().Adl_MoveTo_Item);

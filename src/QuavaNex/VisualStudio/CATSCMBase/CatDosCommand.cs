@@ -41,7 +41,8 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         public string Description { get; private set; }
 
         /// <summary>
-        /// Folder the command runs in; when empty or missing, the current workspace folder.
+        /// Folder the command runs in (a relative one is under the current workspace folder); when
+        /// empty or missing, the current workspace folder.
         /// </summary>
         public string WorkingPath { get; set; }
 

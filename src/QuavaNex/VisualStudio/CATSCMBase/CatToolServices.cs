@@ -417,8 +417,11 @@ namespace QuavaNex.VisualStudio.CATSCMBase
 
         private string WorkingDirectory(CatDosCommand cmd)
         {
-            if (!string.IsNullOrEmpty(cmd.WorkingPath) && Directory.Exists(cmd.WorkingPath))
-                return cmd.WorkingPath;
+            // A relative working path is taken under the current workspace folder.
+            string path = string.IsNullOrEmpty(cmd.WorkingPath) || string.IsNullOrEmpty(CurrentWorkspacePath)
+                ? cmd.WorkingPath : Path.Combine(CurrentWorkspacePath, cmd.WorkingPath);
+            if (!string.IsNullOrEmpty(path) && Directory.Exists(path))
+                return path;
             if (!string.IsNullOrEmpty(CurrentWorkspacePath) && Directory.Exists(CurrentWorkspacePath))
                 return CurrentWorkspacePath;
             return Environment.CurrentDirectory;
