@@ -452,7 +452,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       if (Directory.Exists(dir) == false)
         throw new DirectoryNotFoundException(dir);
 
-      string cmd3 = "adl_mk_dir \"" + dir;
+      string cmd3 = "adl_mk_dir \"" + dir + "\"";
       var scmCmd = new CatDosCommand("SCM", cmd3, ADELEWSViewUI_nls.DeclareDirectory)
         { OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM") };
 
@@ -559,8 +559,6 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       if (filename == null)
         throw new ArgumentNullException("filename");
-      if (File.Exists(filename) == false)
-        throw new FileNotFoundException(filename);
       string cmd3 = "adl_unrm \"" + filename + "\"";
       var scmCmd = new CatDosCommand("SCM", cmd3, PresentationResources.ForgetLocalChanges);
 
