@@ -13,7 +13,12 @@ namespace ADELEWSViewUI.Tests
         {
             var store = Store.Create();
             string image = store.MakeWorkspace("W1");
+            // Commands write to the host's output pane: they run on its thread.
+            Ui.Run(() => RunCommands(image));
+        }
 
+        private static void RunCommands(string image)
+        {
             Assert.Equal(0, AdlAdeleServices.Instance.ChangeWorkspace("W1", ""));
             Assert.Equal(image, CatToolServices.Instance.CurrentWorkspacePath.Replace('/', Path.DirectorySeparatorChar));
 
