@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using QuavaNex.VisualStudio.ADELEWSViewUI;
 using QuavaNex.VisualStudio.ADELEWSViewUI.model;
-using QuavaNex.VisualStudio.CATSCMBase;
 using QuavaNex.VisualStudio.CATWSDialog;
 using QuavaNex.VisualStudio.CATWSViewBase.Model;
 using Xunit;
@@ -22,12 +21,11 @@ namespace ADELEWSViewUI.Tests
         private static readonly string NL = Environment.NewLine;
 
         /// <summary>
-        /// Session.Start, after dropping what the singletons keep from an earlier host of this
-        /// process: the workspace environment (its ADL_ROOT names the earlier store) and the helper window.
+        /// Session.Start, after dropping the helper window the services keep from an earlier host
+        /// of this process.
         /// </summary>
         private static Session Start()
         {
-            CatToolServices.Instance.OverWriteEnvironment("");
             typeof(AdlAdeleServices).GetField("_scmWindow", BindingFlags.Instance | BindingFlags.NonPublic)
                 .SetValue(AdlAdeleServices.Instance, null);
             return Session.Start();
