@@ -276,23 +276,32 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                         return;
                     }
 
-                    // restore removed element
-                    ADLEngineUI.AdlRestore(removednode);
-
-                    // backup the freshly declared (unmodified) element
-                    File.Copy(path, path + ".bak", true);
-
-                    // move the restored element
-                    // result is a private with the mremoved element path
-                    ADLEngineUI.AdlMove(removednode, path);
-
-                    // Checkout without no_check: keep the element area and move the private at the area's root
-                    ADLEngineUI.AdlCheckOut(path, "");
-
-                    // Restore the freshly declared element
-                    File.Copy(path + ".bak", path, true);
+                    Relink(removednode, path);
                 }
             }
+        }
+
+        /// <summary>
+        /// Declares the file as the moved removed element: the element is restored and moved onto
+        /// the file, which is checked out and keeps its content.
+        /// </summary>
+        private static void Relink(string removedPath, string path)
+        {
+            // restore removed element
+            ADLEngineUI.AdlRestore(removedPath);
+
+            // backup the freshly declared (unmodified) element
+            File.Copy(path, path + ".bak", true);
+
+            // move the restored element
+            // result is a private with the mremoved element path
+            ADLEngineUI.AdlMove(removedPath, path);
+
+            // Checkout without no_check: keep the element area and move the private at the area's root
+            ADLEngineUI.AdlCheckOut(path, "");
+
+            // Restore the freshly declared element
+            File.Copy(path + ".bak", path, true);
         }
 
         /// <summary>
@@ -332,21 +341,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
                     destPath = Path.Combine(workspacePath, destPath);
 
-                    // restore removed element
-                    ADLEngineUI.AdlRestore(destNodePath);
-
-                    // backup the freshly declared (unmodified) element
-                    File.Copy(destPath, destPath + ".bak", true);
-
-                    // move the restored element
-                    // result is a private with the mremoved element path
-                    ADLEngineUI.AdlMove(destNodePath, destPath);
-
-                    // Checkout without no_check: keep the element area and move the private at the area's root
-                    ADLEngineUI.AdlCheckOut(destPath, "");
-
-                    // Restore the freshly declared element
-                    File.Copy(destPath + ".bak", destPath, true);
+                    Relink(destNodePath, destPath);
                 }
             }
         }
