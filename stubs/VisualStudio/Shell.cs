@@ -175,6 +175,9 @@ namespace Microsoft.VisualStudio.Shell
             get { return null; }
         }
 
+        /// <summary>WPF content of the pane, hosted by Visual Studio when Window is null (not by this stand-in).</summary>
+        public virtual object Content { get; set; }
+
         public object GetService(Type serviceType)
         {
             return (_provider ?? new GlobalProvider()).GetService(serviceType);

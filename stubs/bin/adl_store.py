@@ -1,8 +1,9 @@
-# Stand-in for the ADL source-control commands, for running this project off Windows; not the real tool.
+# Stand-in for the ADL source-control commands and mkrtv, for running this project off Windows; not the real tool.
 """On-disk store and the adl_* commands of the stand-in.
 
 Store layout under $ADL_ROOT:
-  levels                          tool levels, one a line (written by adl_seed)
+  levels                          tool levels, one a line: the level, then the NAME=VALUE pairs its
+                                  profile sets (written by adl_seed; a bare level sets nothing)
   workspaces/<ws>/ws.json         the workspace record (see new_ws)
   workspaces/<ws>/versions/<rel>  checked-in content of each declared file
   workspaces/<ws>/co/<rel>        image snapshot taken at check-out (for adl_unco)
@@ -12,7 +13,9 @@ import difflib
 import json
 import os
 import shutil
+import subprocess
 import sys
+import tempfile
 import time
 
 TXT = ('c cc cpp cxx h hh hpp hxx idl m mk txt xml json ini cs py java js html htm css csv md rc def '
@@ -22,6 +25,7 @@ TYPES = dict([(e, 'txt') for e in TXT] + [(e, 'bin') for e in BIN])
 OBJ = ('FRAMEWORK', 'MODULE', 'DATA')
 VALOPTS = {'-out', '-sep', '-parent_ws', '-tree', '-dir', '-image', '-resp', '-type', '-desc', '-from',
            '-merge_info', '-cr', '-ws', '-ws_rev', '-sofilt', '-chg', '-tool', '-flag'}
+RTV = 'RuntimeView'  # the runtime view's folder in the image: files only, so no tree shows it as a framework
 NO_WS = {'adl_mk_ws', 'adl_ch_ws', 'adl_rm_ws', 'adl_link_ws', 'adl_ls_type', 'tck_list', 'tck_profile'}
 
 class Fail(Exception):
@@ -232,6 +236,34 @@ def udiff(a, b, la, lb):
     for l in difflib.unified_diff(A, B, la, lb, lineterm=''):
         print(l)
 
+def which(name, path):
+    """Program `name` on PATH, whose entries may be separated by ':' or ';'; None when not found."""
+    name = norm(name)
+    if '/' in name:
+        return name if os.path.isfile(name) and os.access(name, os.X_OK) else None
+    dirs = [d for part in (path or '').split(os.pathsep) for d in part.split(';') if d]
+    return shutil.which(name, path=os.pathsep.join(dirs))
+
+def difftool(c, base, rel, work):
+    """Runs the compare tool named by ADL_DIFF_TOOL on a temporary file holding `base` and the file
+    `work`; False when ADL_DIFF_TOOL is unset."""
+    tool = c.env.get('ADL_DIFF_TOOL')
+    if not tool:
+        return False
+    exe = which(tool, c.env.get('PATH'))
+    if not exe:
+        raise Fail('%s: compare tool %s (ADL_DIFF_TOOL) not found on PATH' % (c.name, tool))
+    fd, tmp = tempfile.mkstemp(prefix='adl_base_', suffix='_' + os.path.basename(rel))
+    try:
+        with os.fdopen(fd, 'wb') as f:
+            f.write(base or b'')
+        sys.stdout.flush()
+        sys.stderr.flush()
+        subprocess.run([exe, tmp, work], cwd=c.cwd, env=c.env, stdout=sys.stdout, stderr=sys.stderr)
+    finally:
+        os.remove(tmp)
+    return True
+
 def files_of(c, ws, rels):
     out = []
     for a in rels:
@@ -347,8 +379,7 @@ def c_ls_fw(c):
             raise Fail('#ERR# workspace %s does not exist' % c.opt('-ws'), out=True)
         m = view(c, c.opt('-ws'))
     else:
-        ws = cur(c)
-        m = view(c, ws.get('parent') or ws['name'])
+        m = view(c, cur(c)['name'])
     mine = load(c, c.env.get('ADL_WS'), False) if c.env.get('ADL_WS') else None
     t = c.opt('-tree')
     objs = sorted(r for r, (e, h) in m.items() if e['type'] in OBJ and (not t or e.get('tree') == t))
@@ -404,6 +435,10 @@ def c_detach(c):
         for k in keys:
             drop(c, ws, k)
         ws['attached'] = [o for o in ws['attached'] if o not in keys]
+        if os.path.isdir(img(ws, rel)):
+            shutil.rmtree(img(ws, rel))
+        elif os.path.exists(img(ws, rel)):
+            os.remove(img(ws, rel))
         print('%s detached from workspace %s (%d element(s))' % (rel, ws['name'], len(keys)))
     save(c, ws)
 
@@ -872,8 +907,11 @@ def c_set_cs(c):
     else:
         if cs['state'] != 'OPENED' or cs.get('promoted'):
             raise Fail('Change set %s is closed' % cs['id'])
-        ws['cur_cs'] = cs['id']
-        print('Current change set is now %s' % cs['id'])
+        if c.name == 'adl_ch_cs':
+            ws['cur_cs'] = cs['id']
+            print('Current change set is now %s' % cs['id'])
+        else:
+            print('Change set %s described as "%s"' % (cs['id'], cs.get('desc') or ''))
     save(c, ws)
 
 def c_ls_cs(c):
@@ -904,12 +942,16 @@ def c_diff_cs(c):
     for r in rels:
         if r not in cs['elems']:
             raise Fail('%s is not in change set %s' % (r, cs['id']))
+        if difftool(c, parent_content(c, ws, r), r, img(ws, r)):
+            continue
         udiff(parent_content(c, ws, r), read(vpath(c, ws['name'], r)), '%s/%s' % (ws.get('parent'), r),
               '%s/%s' % (cs['id'], r))
 
 def c_diff_content(c):
     ws = cur(c)
     for r in files_of(c, ws, c.pos):
+        if difftool(c, parent_content(c, ws, r), r, img(ws, r)):
+            continue
         udiff(parent_content(c, ws, r), read(img(ws, r)), '%s/%s' % (ws.get('parent'), r), '%s/%s' % (ws['name'], r))
 
 def c_gui(c):
@@ -993,12 +1035,34 @@ def c_refresh(c):
         n += 1
     print('Image of workspace %s refreshed: %d element(s) restored' % (ws['name'], n))
 
-def levels(c):
+def c_mkrtv(c):
+    ws = cur(c)
+    d, was = img(ws, RTV), os.path.isdir(img(ws, RTV))
+    if was:
+        shutil.rmtree(d)
+    if c.has('-d'):
+        print('Runtime view of workspace %s %s: %s' % (ws['name'], 'removed' if was else 'absent', d))
+        return
+    os.makedirs(d)
+    mods = sorted(r for r, e in ws['elems'].items() if e['type'] == 'MODULE' and not e.get('removed'))
+    print('Runtime view of workspace %s: %s' % (ws['name'], d))
+    for m in mods:
+        files = sorted(r for r in under(list(ws['elems']), m) if live(ws, r) and ws['elems'][r]['type'] == 'FILE')
+        with open(os.path.join(d, m.replace('/', '.') + '.lst'), 'w') as f:
+            f.write(''.join(r + '\n' for r in files))
+        print('  %s: %d file(s) in %s' % (m, len(files), m.replace('/', '.') + '.lst'))
+    print('%d module(s) in the runtime view' % len(mods))
+
+def levels(c, values=False):
+    """Level names; with values, {level: [(NAME, VALUE)]} as its profile sets them."""
     try:
         with open(os.path.join(c.root or '', 'levels')) as f:
-            return [l.strip() for l in f if l.strip()]
+            rows = [l.split() for l in f if l.strip()]
     except OSError:
-        return []
+        rows = []
+    if values:
+        return {r[0]: [tuple(kv.split('=', 1)) for kv in r[1:] if '=' in kv] for r in rows}
+    return [r[0] for r in rows]
 
 def c_tck_list(c):
     for lv in levels(c):
@@ -1007,6 +1071,8 @@ def c_tck_list(c):
 def c_tck_profile(c):
     if not c.pos or (levels(c) and c.pos[0] not in levels(c)):
         raise Fail('tck_profile: unknown level %s' % (c.pos[0] if c.pos else ''))
+    for k, v in levels(c, True).get(c.pos[0], []):
+        c.env[k] = v
     print('TCK level %s' % c.pos[0])
 
 COMMANDS = {
@@ -1025,7 +1091,7 @@ COMMANDS = {
     'adl_ch_cs': c_set_cs, 'adl_ls_cs': c_ls_cs, 'adl_ds_cs': c_ds_cs, 'adl_search_cs': c_search_cs,
     'adl_diff_cs': c_diff_cs, 'adl_diff_content': c_diff_content, 'adl_gui': c_gui, 'adl_import': c_import,
     'adl_import_ws2': c_import_ws, 'vsadl_import_ws': c_import_ws, 'adl_photo': c_photo,
-    'adl_refresh': c_refresh, 'tck_list': c_tck_list, 'tck_profile': c_tck_profile,
+    'adl_refresh': c_refresh, 'mkrtv': c_mkrtv, 'tck_list': c_tck_list, 'tck_profile': c_tck_profile,
 }
 
 def lookup(name):

@@ -37,7 +37,7 @@ namespace ADELEWSViewUI.Tests
         public void FullPathIsMadeRelativeToWorkspaceWithoutCase()
         {
             CatToolServices.Instance.CurrentWorkspacePath = "/tmp/Images/W1";
-            Assert.Equal("FwA/new.cpp", CatToolServices.FromFullPathToRelative("/TMP/images/w1/FwA/new.cpp"));
+            Assert.Equal(@"FwA\new.cpp", CatToolServices.FromFullPathToRelative("/TMP/images/w1/FwA/new.cpp"));
             Assert.Equal(@"FwA\new.cpp", CatToolServices.FromFullPathToRelative(@"/tmp/Images/W1\FwA\new.cpp"));
             // A sibling folder whose name starts like the workspace's is not inside it.
             Assert.Equal("/tmp/Images/W10/new.cpp", CatToolServices.FromFullPathToRelative("/tmp/Images/W10/new.cpp"));

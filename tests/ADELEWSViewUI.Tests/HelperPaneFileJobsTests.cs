@@ -52,7 +52,7 @@ namespace ADELEWSViewUI.Tests
         /// <summary>Children of the node at that index path of the helper tree, as "text|image".</summary>
         private string[] Kids(params int[] path)
         {
-            return Ui.Run(() => Node(path).Nodes.Cast<TreeNode>().Select(n => n.Text + "|" + n.ImageIndex).ToArray());
+            return Ui.Run(() => Node(path).Nodes.Cast<TreeNode>().Select(n => n.Text.Replace('\\', '/') + "|" + n.ImageIndex).ToArray());
         }
 
         private TreeNode Node(params int[] path)
@@ -63,7 +63,7 @@ namespace ADELEWSViewUI.Tests
         /// <summary>The file node of that relative path anywhere under the top node.</summary>
         private ScmInfoNode FileNode(int top, string rel)
         {
-            return Ui.Run(() => All(_tree.Nodes[top].Nodes).OfType<ScmInfoNode>().First(n => (string)n.Tag == rel));
+            return Ui.Run(() => All(_tree.Nodes[top].Nodes).OfType<ScmInfoNode>().First(n => ((string)n.Tag).Replace('\\', '/') == rel));
         }
 
         private static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)
@@ -182,6 +182,7 @@ namespace ADELEWSViewUI.Tests
             FileMenu(PresentationResources.RemovePrivateAcquisition, FileNode(0, A));
             Assert.DoesNotContain(A, CheckedOut());
             Assert.Contains(H, CheckedOut());
+            Assert.Equal(new[] { H + " " + ADELEWSViewUI_nls.Public + "|19" }, Kids(0));
         }
 
         [Fact]
@@ -262,23 +263,36 @@ namespace ADELEWSViewUI.Tests
 
         private static bool Pick(MovedFromDlg dlg, string file)
         {
-            dlg._LBFiles.SelectedItem = file;
+            dlg._LBFiles.SelectedItem = dlg._LBFiles.Items.Cast<object>().First(i => i.ToString().Replace('\\', '/') == file);
             return Ui.Close(dlg, DialogResult.OK);
         }
 
         // ---------------------------------------------------------------- job 7
 
+        /// <summary>The user settings file that Mono's settings provider writes for the tests; null before any save.</summary>
+        private static string UserConfig()
+        {
+            return Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "user.config", SearchOption.AllDirectories)
+                .Where(f => f.Contains("ADELEWSViewUI.Tests")).OrderBy(File.GetLastWriteTimeUtc).LastOrDefault();
+        }
+
         [Fact]
         public void CompareWithParentWorkspaceRunsDiffContentWithCompareTool()
         {
             Start();
-            Settings.Default.comparisonTool = "adl_compare";
+            // Picking a view saves the settings: the file read at the next start keeps the compare tool.
+            if (UserConfig() != null)
+                File.Delete(UserConfig());
+            Settings.Default.Reload();
+            var choice = (ToolStripComboBox)Ui.Run(() => Ui.Find<ToolStrip>(_pane).Items["tsCbChoice"]);
+            Ui.Run(() => { choice.SelectedIndex = 1; choice.SelectedIndex = 0; });
+            Assert.Matches("\"comparisonTool\"[^<]*<value>adl_compare</value>", File.ReadAllText(UserConfig()));
             File.WriteAllText(F(A), "// a.cpp changed\n");
             Click("CheckBtn");
             long size = LogSize();
             FileMenu(ADELEWSViewUI_nls.SCMCompare, FileNode(1, A));
             string log = LogSince(size);
-            Assert.Contains("adl_diff_content.bat \"" + A + "\" -parent_ws", log);
+            Assert.Contains("adl_diff_content.bat \"" + A.Replace('/', '\\') + "\" -parent_ws", log);
             Assert.Contains("+// a.cpp changed", log);
             Assert.Equal("adl_compare", CatToolServices.Instance.GetEnvValue("ADL_DIFF_TOOL"));
         }
@@ -317,7 +331,10 @@ namespace ADELEWSViewUI.Tests
             Assert.EndsWith(" (2/3)", Node(1, 0).Text);
 
             string offered = null;
-            Ui.Answer(f => f is ScmHelperFilterEditionDialog && (offered = ((ScmHelperFilterEditionDialog)f).Filter) != null && Ui.Close(f, DialogResult.OK));
+            // Mono's Path.GetDirectoryName gives the offered pattern '/' separators; the user edits
+            // it to the listing's '\\' ones.
+            Ui.Answer(f => f is ScmHelperFilterEditionDialog && (offered = ((ScmHelperFilterEditionDialog)f).Filter) != null
+                           && (Ui.Find<TextBox>(f).Text = offered.Replace('/', '\\')) != null && Ui.Close(f, DialogResult.OK));
             FileMenu(ADELEWSViewUI_nls.FilterThisPattern, FileNode(1, src + "new.cpp"));
             Assert.Equal(src + "*.cpp", offered);
             Assert.Empty(Kids(1, 0));
@@ -326,13 +343,13 @@ namespace ADELEWSViewUI.Tests
             FileMenu(ADELEWSViewUI_nls.DeactivateFilter, Node(1, 0));
             Assert.Equal(3, Kids(1, 0).Length);
 
-            Ui.Answer(f => f is ScmHelperFilterControl && EditFilters(f, src));
+            Ui.Answer(f => f is ScmHelperFilterControl && EditFilters(f, src.Replace('/', '\\')));
             Click("FilterBtn");
             Assert.Equal(new[] { src + "new.cpp|21" }, Kids(1, 0));
             Assert.EndsWith(" (1/3)", Node(1, 0).Text);
             string xml = File.ReadAllText(F("ToolsData/VisualStudio/SCMFilterOptions.xml"));
             Assert.Contains("status=\"2\"", xml);
-            Assert.Equal(new[] { src + "no*", "*other*" }, Regex.Matches(xml, "filtervalue=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value));
+            Assert.Equal(new[] { src.Replace('/', '\\') + "no*", "*other*" }, Regex.Matches(xml, "filtervalue=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value));
         }
 
         /// <summary>In the filter dialog: activate, remove the .cpp pattern, edit the message into a pattern, add one, save.</summary>
@@ -425,7 +442,7 @@ namespace ADELEWSViewUI.Tests
             Assert.Empty(Kids(1, 2));
 
             Confirm();
-            NodeMenu(Node(1, 0), "Remove backup files");
+            FileMenu("Remove backup files", Node(1, 0));
             Assert.False(File.Exists(F(src + "new.cpp.bak")) || File.Exists(F(src + "a.cpp.old")));
             Assert.True(File.Exists(F(src + "new.cpp")));
 
@@ -449,16 +466,16 @@ namespace ADELEWSViewUI.Tests
 
             Click("CheckBtn");
             ScmInfoNode docs = FileNode(1, "FwA/Docs");
-            Assert.Equal("FwA/Docs" + ADELEWSViewUI_nls.IsNotAModule, docs.Text);
+            Assert.Equal(@"FwA\Docs" + ADELEWSViewUI_nls.IsNotAModule, docs.Text);
             FileMenu(ADELEWSViewUI_nls.Copy, FileNode(0, A), docs);
-            Assert.Equal(A + " FwA/Docs", Ui.Run(() => Clipboard.GetText()));
+            Assert.Equal(A + @" FwA\Docs", Ui.Run(() => Clipboard.GetText()));
 
             string path = Environment.GetEnvironmentVariable("PATH");
             try
             {
                 string seen = Spy();
                 FileMenu(ADELEWSViewUI_nls.Explore, docs);
-                Assert.Contains("Explorer \"" + F("FwA/Docs") + "\"", File.ReadAllText(seen));
+                Assert.Contains("Explorer \"" + F(@"FwA\Docs") + "\"", File.ReadAllText(seen));
             }
             finally
             {

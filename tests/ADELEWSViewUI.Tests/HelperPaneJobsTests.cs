@@ -46,7 +46,7 @@ namespace ADELEWSViewUI.Tests
 
         private static string Lines(TreeNode node, string indent)
         {
-            string text = Regex.Replace(Regex.Replace(node.Text, @"\d{4}/\d\d/\d\d-[\d:]+", "DATE"), @"\(\d?\d:\d\d[^)]*\)", "(TIME)");
+            string text = Regex.Replace(Regex.Replace(node.Text.Replace('\\', '/'), @"\d{4}/\d\d/\d\d-[\d:]+", "DATE"), @"\(\d?\d:\d\d[^)]*\)", "(TIME)");
             return indent + text + "|" + node.ImageIndex + "\n" + string.Concat(node.Nodes.Cast<TreeNode>().Select(c => Lines(c, indent + "  ")));
         }
 
@@ -80,7 +80,7 @@ namespace ADELEWSViewUI.Tests
 
         private static string[] Texts(TreeNode node)
         {
-            return Ui.Run(() => node.Nodes.Cast<TreeNode>().Select(n => n.Text + "|" + n.ImageIndex).ToArray());
+            return Ui.Run(() => node.Nodes.Cast<TreeNode>().Select(n => n.Text.Replace('\\', '/') + "|" + n.ImageIndex).ToArray());
         }
 
         [Fact]
@@ -163,14 +163,23 @@ namespace ADELEWSViewUI.Tests
             Menu(root, "Create change set");
             Menu(root.Nodes[0], "Set as current");
             AnswerInput("Renamed");
-            Menu(root.Nodes[0], "Change description");
+            Menu(root.Nodes[1], "Change description");
+            Assert.Matches("W1_1;OPENED;[^;\n]*;TRUE", session.Store.Cmd("adl_ls_cs -program -sep ;", "W1"));
             Menu(root.Nodes[1], "Close");
             Menu(root.Nodes[1], "Clone");
 
-            Assert.Equal("CHANGE_SET;W1_1;OPENED;Renamed;FALSE\nCHANGE_SET;W1_2;CLOSED;Fix A;FALSE\nCHANGE_SET;W1_3;OPENED;Fix A;TRUE\n",
+            Assert.Equal("CHANGE_SET;W1_1;OPENED;<no description>;FALSE\nCHANGE_SET;W1_2;CLOSED;Renamed;FALSE\nCHANGE_SET;W1_3;OPENED;Renamed;TRUE\n",
                          session.Store.Cmd("adl_ls_cs -program -sep ;", "W1"));
-            Assert.Equal(new[] { "Renamed [W1_1]|20", "Fix A [W1_2]|22", "Fix A [W1_3]|20" }, Texts(root));
+            Assert.Equal(new[] { "<no description> [W1_1]|20", "Renamed [W1_2]|22", "Renamed [W1_3]|20" }, Texts(root));
             Assert.Equal(new[] { false, false, true }, Ui.Run(() => root.Nodes.Cast<TreeNode>().Select(n => n.NodeFont.Bold).ToArray()));
+            Func<TreeNode, string[]> items = n => Ui.Run(() =>
+            {
+                var menu = new ContextMenuStrip();
+                ((ScmInfoNode)n).FillContextualMenu(ref menu);
+                return menu.Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
+            });
+            Assert.DoesNotContain("Close", items(root.Nodes[1]));
+            Assert.DoesNotContain("Set as current", items(root.Nodes[2]));
             Assert.Empty(Ui.Messages);
         }
 
@@ -187,6 +196,10 @@ namespace ADELEWSViewUI.Tests
             File.WriteAllText(Path.Combine(src, "gone.cpp"), "// gone\n");
             session.Store.Cmd("adl_mk_elem FwA/ModA.m/src/gone.cpp", "W1");
             File.Delete(Path.Combine(src, "gone.cpp"));
+            // Build output folders are skipped.
+            Directory.CreateDirectory(Path.Combine(image, "FwA/ModA.m/obj"));
+            File.WriteAllText(Path.Combine(image, "FwA/ModA.m/obj/a.o"), "");
+            Directory.CreateDirectory(Path.Combine(image, "FwA/ModA.m/Debug"));
 
             Click(pane, "CheckBtn");
 

@@ -29,7 +29,7 @@ namespace ADELEWSViewUI.Tests
             Ui.Run(() =>
             {
                 var filter = ScmHelperFilter.Instance;
-                filter.GetFilterList(ScmHelperFilter.UndeclaredElements).AddRange(new[] { "*/TMP?.txt", "src/*" });
+                filter.GetFilterList(ScmHelperFilter.UndeclaredElements).AddRange(new[] { @"*\TMP?.txt", @"src\*" });
                 filter.GetFilterList(ScmHelperFilter.PotentialErrors).Add("*is not a module");
                 filter.SetAsActive(ScmHelperFilter.UndeclaredElements, true);
                 filter.SetAsActive(ScmHelperFilter.PotentialErrors, true);
@@ -45,7 +45,7 @@ namespace ADELEWSViewUI.Tests
 
         private static string Names(TreeNode node)
         {
-            return Ui.Run(() => node.Text + "\n" + string.Concat(node.Nodes.Cast<TreeNode>().Select(n => "  " + n.Text + "\n")));
+            return Ui.Run(() => node.Text + "\n" + string.Concat(node.Nodes.Cast<TreeNode>().Select(n => "  " + n.Text.Replace('\\', '/') + "\n")));
         }
 
         [Fact]

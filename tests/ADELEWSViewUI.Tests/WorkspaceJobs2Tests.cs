@@ -105,6 +105,11 @@ namespace ADELEWSViewUI.Tests
             Assert.Contains("DIR;FwA/NewMod.m;MODULE", listing);
             Assert.Contains("DIR;FwA/FunctionTests;DATA", listing);
             Assert.Equal(new[] { 5, 6, 7 }, new[] { "FwC", "NewMod.m", "FunctionTests" }.Select(n => s.Node(n).ImageIndex));
+            // The framework made in the workspace shows its owner and tree.
+            Ui.Run(() => s.Tree.SelectedNode = s.Node("FwC"));
+            var fw = Assert.IsType<AdlFramework>(Ui.Run(() => s.Host.Properties.SelectedObject));
+            Assert.Equal("MainTree", fw.Tree);
+            Assert.NotEmpty(fw.Owner);
         }
 
         [Fact]
@@ -144,7 +149,7 @@ namespace ADELEWSViewUI.Tests
             Assert.Contains("FILE;FwA/ModA.m/src/new.zzz;bin;", listing);
             Assert.Contains("FILE;FwA/ModA.m/src/new.cpp;txt;", listing);
             Assert.Contains("DIR;FwA/ModA.m/src/sub;DIRECTORY", listing);
-            Assert.Contains("adl_mk_dir \"" + Path.Combine(src, "sub") + "\"" + NL, s.Host.OutputText("SCM"));
+            Assert.Contains("adl_mk_dir \"" + Path.Combine(image, @"FwA\ModA.m\src\sub") + "\"" + NL, s.Host.OutputText("SCM"));
         }
 
         [Fact]
@@ -301,6 +306,8 @@ namespace ADELEWSViewUI.Tests
 
             Assert.False(Directory.Exists(image));
             Assert.False(Directory.Exists(Path.Combine(s.Store.Root, "workspaces", "W1")));
+            Assert.Equal(0, Ui.Run(() => s.Tree.Nodes.Count));
+            Assert.DoesNotContain("does not exist", s.Host.OutputText("SCM"));
         }
 
         [Fact]

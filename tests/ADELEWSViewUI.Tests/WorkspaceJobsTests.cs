@@ -91,6 +91,12 @@ namespace ADELEWSViewUI.Tests
             Assert.Equal(7, s.Node("CNext").ImageIndex);
             Assert.Null(s.Node("FwB"));
             Assert.Contains("adl_ch_ws \"Wmru\"  && SET", s.Host.OutputText("SCM"));
+            // The level's profile gives the build and run times; the runtime view is made.
+            var ui = (QuavaNex.VisualStudio.Scm.Application.Services.WorkspaceUIService)Microsoft.VisualStudio.Shell.Package.GetGlobalService(
+                typeof(QuavaNex.VisualStudio.Scm.Application.Services.IWorkspaceUIService));
+            Assert.Equal("x64", ui.BuildTime);
+            Assert.Contains("Runtime view of workspace Wmru", s.Host.OutputText("Build"));
+            Assert.DoesNotContain("failed", s.Host.OutputText("Build"));
 
             string proposed = null;
             Ui.Answer(form =>
@@ -110,9 +116,6 @@ namespace ADELEWSViewUI.Tests
         public void NewWizardCreatesWorkspaceWithCheckedFrameworkAndOpensIt()
         {
             var s = Start();
-            // Under Mono a tool level saved by an earlier creation makes the page's constructor
-            // show a balloon tip outside any form, which throws (a no-op on Windows).
-            QuavaNex.VisualStudio.ADELEWSViewUI.Properties.Settings1.Default.CreationTool = "";
             string[] listed = null;
             Ui.Answer(form =>
             {
@@ -137,6 +140,26 @@ namespace ADELEWSViewUI.Tests
             Assert.Equal(5, s.Node("FwB").ImageIndex);
             Assert.Equal((int)CatImageListType.HSE_ADL, s.Node("ModB.m").ImageIndex);
             Assert.Null(s.Node("FwA"));
+
+            // A second New, with the tool level that the first one saved, reaches page 2 again.
+            listed = null;
+            string level = null;
+            Ui.Answer(form =>
+            {
+                if (!(form is CatWorkspaceDlg))
+                    return false;
+                level = Ui.Find<ComboBox>(form, "_CreationToolCB").Text;
+                Ui.Find<TextBox>(form, "_wsNameEdit").Text = "W3";
+                Ui.Find<TextBox>(form, "_wsParentEdit").Text = "Parent";
+                Ui.Find<TextBox>(form, "_wsDirEdit").Text = s.Store.Images;
+                Ui.Find<AdlNewCont>(form).NextBtn.PerformClick();
+                listed = Ui.Find<TreeView>(form, "treeView1").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+                form.CancelButton.PerformClick();
+                return true;
+            });
+            Ui.Run(() => s.Button("New").PerformClick());
+            Assert.Equal("R420", level);
+            Assert.Equal(new[] { "FwA", "FwB" }, listed);
         }
 
         [Fact]
@@ -186,12 +209,12 @@ namespace ADELEWSViewUI.Tests
                 var list = AttachList(w);
                 listed = list.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
                 list.Nodes["FwB"].Checked = true;
-                list.Nodes["FwB"].Nodes.Cast<TreeNode>().ToList().ForEach(n => n.Checked = true);
             });
             Click(s, s.Node("W4"), ADELEWSViewUI_nls.Attach);
             Assert.Equal(new[] { "FwB" }, listed);
+            // Without its modules, the framework shows through its identity card.
             Assert.Equal(5, s.Node("FwB").ImageIndex);
-            Assert.Equal((int)CatImageListType.HSE_ADL, s.Node("ModB.m").ImageIndex);
+            Assert.Null(s.Node("ModB.m"));
         }
 
         [Fact]
@@ -200,7 +223,6 @@ namespace ADELEWSViewUI.Tests
             var s = Start();
             string image = s.Store.MakeWorkspace("W6");
             s.Store.Cmd("adl_detach FwA/ModA.m", "W6");
-            Directory.Delete(Path.Combine(image, "FwA", "ModA.m"), true);
             s.Open("W6");
             Assert.Null(s.Node("ModA.m"));
             Click(s, s.Node("W6"), ADELEWSViewUI_nls.Attach, s.Node("FwA"));
@@ -226,7 +248,6 @@ namespace ADELEWSViewUI.Tests
             var s = Start();
             string image = s.Store.MakeWorkspace("W8");
             s.Store.Cmd("adl_detach FwA/ModA.m", "W8");
-            Directory.Delete(Path.Combine(image, "FwA", "ModA.m"), true);
             s.Open("W8");
             AnswerWizard(w =>
             {
@@ -266,7 +287,7 @@ namespace ADELEWSViewUI.Tests
             Click(s, s.Node("ModA.m"), ADELEWSViewUI_nls.Detach);
             Assert.Equal(new[] { "Other" }, s.Host.ProjectNames.ToArray());
             Assert.Contains("File.SaveAll", s.Host.ExecutedCommands);
-            Assert.Equal((int)CatImageListType.HSE_EDIT, s.Node("ModA.m").ImageIndex);
+            Assert.Null(s.Node("ModA.m"));
             Assert.Equal(5, s.Node("FwA").ImageIndex);
         }
     }

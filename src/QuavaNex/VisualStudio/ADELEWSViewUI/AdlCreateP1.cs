@@ -70,8 +70,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                         _CreationToolCB.Items.Add(toks[0]);
                 }
             }
-            // Restores the tool level saved by the last successful OnNext.
+            // Restores the tool level saved by the last successful OnNext, without validating a
+            // page that is not yet in a form (Mono's ToolTip.Show throws there).
+            _CreationToolCB.SelectedIndexChanged -= _CreationToolCB_SelectedIndexChanged;
             _CreationToolCB.Text = Settings1.Default.CreationTool;
+            _CreationToolCB.SelectedIndexChanged += _CreationToolCB_SelectedIndexChanged;
             // PROCESSOR_ARCHITEW6432 is AMD64 only for a 32-bit process on 64-bit Windows.
             // Otherwise Need64BitTool is left untouched here.
             if (string.Compare(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432"), "AMD64",

@@ -729,6 +729,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                     }
                     if (allPathes.Length > 0)
                         ADLEngineUI.AdlRemovePrivateUi(allPathes.ToString());
+
+                    ADLEngineUI.AdlListSessionCs(0);
                 }
                 catch (Exception ex)
                 {

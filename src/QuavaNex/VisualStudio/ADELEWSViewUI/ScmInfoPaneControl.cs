@@ -33,6 +33,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     public ScmInfoPaneControl()
     {
       InitializeComponent();
+      // The filled tree docks after the toolbar, so that its first row starts below it.
+      treeView1.BringToFront();
 
       _pendingNode = new TreeNode("Pending changes", 0, 0);
       _csNode = new TreeNode("Pending changes", 0, 0);
@@ -187,9 +189,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     }
 
     /// <summary>
-    /// Rebuilds the node's context menu on every click. Plain tagged nodes get a single activate or
-    /// deactivate item for filter index Tag, and that index is remembered in the static
-    /// _selectedFilterIdx for the handler.
+    /// Rebuilds the node's context menu on every click. Plain tagged nodes keep their own items and
+    /// get first an activate or deactivate item for filter index Tag (replacing the one of the
+    /// last click), and that index is remembered in the static _selectedFilterIdx for the handler.
     /// </summary>
     private void treeView1_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
     {
@@ -201,9 +203,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         //>action_On_Filter_Management
         if (e.Node != null && e.Node.Tag != null)
         {
-          ctxMenu.Items.Add(	//>action_On_Filter_Management-Tag = Idx
+          ctxMenu = e.Node.ContextMenuStrip ?? ctxMenu;
+          if (ctxMenu.Items.Count > 0 && ctxMenu.Items[0].Name == "FilterToggle")
+            ctxMenu.Items.RemoveAt(0);
+          ctxMenu.Items.Insert(0,	//>action_On_Filter_Management-Tag = Idx
             ScmHelperFilter.Instance.IsActive((int)e.Node.Tag) ?
-            new ToolStripMenuItem(ADELEWSViewUI_nls.DeactivateFilter, null, OnDeActivateFilter) : new ToolStripMenuItem(ADELEWSViewUI_nls.ActivateFilter, null, OnActivateFilter));
+            new ToolStripMenuItem(ADELEWSViewUI_nls.DeactivateFilter, null, OnDeActivateFilter) { Name = "FilterToggle" } : new ToolStripMenuItem(ADELEWSViewUI_nls.ActivateFilter, null, OnActivateFilter) { Name = "FilterToggle" });
           e.Node.ContextMenuStrip = ctxMenu;
           // This is static, so the last tagged node clicked in any instance decides which filter
           // the menu item toggles.

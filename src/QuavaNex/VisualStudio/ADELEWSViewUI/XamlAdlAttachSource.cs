@@ -40,12 +40,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         }
 
         /// <summary>
-        /// Selects Update for callers that want a plain update instead of a new source.
+        /// Selects Framework for callers that attach the framework they give.
         /// </summary>
         public void ForceFwRadio()
         {
-            _SyncRBtn.IsChecked = true;
-            _model.Option = ADELEWSViewUI.model.AdlAttachSourceModel.SelectionType.Update;
+            _FwRbn.IsChecked = true;
+            _model.Option = ADELEWSViewUI.model.AdlAttachSourceModel.SelectionType.Framework;
         }
 
         private void ParentRBtn_Click(object sender, RoutedEventArgs e)

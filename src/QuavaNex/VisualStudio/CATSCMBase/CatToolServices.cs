@@ -257,7 +257,8 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         /// <summary>
         /// Path relative to the current workspace folder: the folder and the separator after it
         /// are cut (without case), so that Path.Combine(CurrentWorkspacePath, relative) gives the
-        /// file back. A path outside the workspace is returned as it is.
+        /// file back; its separators are the Windows ones that the readers test. A path outside
+        /// the workspace is returned as it is.
         /// </summary>
         public static string FromFullPathToRelative(string fullPath)
         {
@@ -272,7 +273,7 @@ namespace QuavaNex.VisualStudio.CATSCMBase
                 return rest;
             if (rest[0] != '\\' && rest[0] != '/')
                 return fullPath;
-            return rest.Substring(1);
+            return rest.Substring(1).Replace('/', '\\');
         }
 
         /// <summary>

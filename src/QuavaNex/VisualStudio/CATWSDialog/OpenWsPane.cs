@@ -19,6 +19,7 @@ namespace QuavaNex.VisualStudio.CATWSDialog
         protected Dictionary<string, WsOpenInfo> _mruList = new Dictionary<string, WsOpenInfo>();
         private readonly List<WsOpenInfo> _mruOrder;
         private readonly int _validityType;
+        private readonly bool _only64BitTool;
 
         protected Label label1;
         protected Label label2;
@@ -40,6 +41,15 @@ namespace QuavaNex.VisualStudio.CATWSDialog
             _mruOrder = mruList ?? new List<WsOpenInfo>();
             _validityType = validitytype;
             InitializeComponent();
+            // As on the New wizard: without an internal licence, a 32-bit process on 64-bit
+            // Windows hides the choice and always uses the 64-bit tools.
+            _only64BitTool = string.CompareOrdinal(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432"), "AMD64") == 0
+                && CatLicenseManager.IsInternal() == false;
+            if (_only64BitTool)
+            {
+                _32BitCB.Visible = false;
+                CatToolServices.Instance.Need64BitTool = true;
+            }
 
             foreach (var info in _mruOrder)
             {
@@ -133,7 +143,7 @@ namespace QuavaNex.VisualStudio.CATWSDialog
 
         private void _32BitCB_CheckedChanged(object sender, EventArgs e)
         {
-            CatToolServices.Instance.Need64BitTool = !_32BitCB.Checked;
+            CatToolServices.Instance.Need64BitTool = _only64BitTool || !_32BitCB.Checked;
         }
 
         private void InitializeComponent()

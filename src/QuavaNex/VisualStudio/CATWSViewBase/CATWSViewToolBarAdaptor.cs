@@ -15,8 +15,8 @@ namespace QuavaNex.VisualStudio.CATWSViewBase
     /// <summary>
     /// Drives the workspace tree of the workspace view: its New and Open buttons run
     /// <see cref="CatGenericCommands"/> for this adaptor, a right click on a node shows the menu
-    /// its object fills, the selected object goes to the host's Properties window, and a
-    /// CatCommandRefreshTree request rebuilds the tree.
+    /// its object fills, the selected object goes to the host's Properties window, a
+    /// CatCommandRefreshTree request rebuilds the tree and leaving the workspace empties it.
     /// </summary>
     public class CATWSViewToolBarAdaptor
     {
@@ -169,6 +169,8 @@ namespace QuavaNex.VisualStudio.CATWSViewBase
         {
             if (args.CmdId == CATCommands.CatCommandRefreshTree)
                 RefreshTreeView();
+            else if (args.CmdId == CATCommands.ECMD_CATWsExit)
+                _workspaceTree.Nodes.Clear();
         }
 
         private void OnAfterSelect(object sender, TreeViewEventArgs e)

@@ -6,14 +6,10 @@ using System.Windows.Forms;
 namespace QuavaNex.VisualStudio.ADELEWSViewUI
 {
     /// <summary>
-    /// Promotion choices. The work items typed are kept for the next promotion unless it succeeded
-    /// (OnAfterOK with 0), so a failed or simulated promotion can be run again without retyping them.
+    /// Promotion choices: the work items shown are the ones given.
     /// </summary>
     public class AdlPromoteDlg : Form
     {
-        /// <summary>Work items kept from the last promotion that did not succeed.</summary>
-        private static string _pendingWorkItems = "";
-
         public Label label1;
         public Label label2;
         public ComboBox _CBTree;
@@ -30,7 +26,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                 _CBTree.Items.Add(tree.Trim());
             if (_CBTree.Items.Count > 0)
                 _CBTree.SelectedIndex = 0;
-            _TBWorkItems.Text = string.IsNullOrEmpty(workItems) ? _pendingWorkItems : workItems;
+            _TBWorkItems.Text = workItems ?? "";
         }
 
         /// <summary>The choices made: work items, tree and whether to simulate only.</summary>
@@ -44,13 +40,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         /// <summary>Called with the promotion status (0 = promoted) once it ran.</summary>
         public void OnAfterOK(int status)
         {
-            _pendingWorkItems = status == 0 ? "" : _TBWorkItems.Text.Trim();
         }
 
         /// <summary>Called when the promotion was cancelled.</summary>
         public void OnCancel()
         {
-            _pendingWorkItems = _TBWorkItems.Text.Trim();
         }
 
         private void InitializeComponent()

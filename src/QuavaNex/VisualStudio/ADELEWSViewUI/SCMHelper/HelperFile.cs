@@ -86,12 +86,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
             set { }
         }
 
-        private CoNodeCtxMenus _MenuField;
+        private ADELEWSViewUI.CoNodeCtxMenus _MenuField;
         /// <summary>
         /// Every assignment rebuilds the context menu, so the menu always reflects the last flag
         /// set.
         /// </summary>
-        public CoNodeCtxMenus MenuField { get { return _MenuField; } set { _MenuField = value; FillContextualMenu(); } }
+        public ADELEWSViewUI.CoNodeCtxMenus MenuField { get { return _MenuField; } set { _MenuField = value; FillContextualMenu(); } }
         
         public String DisplayName
         {
@@ -159,11 +159,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
             int nSep = 0;
 
             // Add menu
-            if ((MenuField & CoNodeCtxMenus.AdlMkElem) == CoNodeCtxMenus.AdlMkElem)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlMkElem) == ADELEWSViewUI.CoNodeCtxMenus.AdlMkElem)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = PresentationResources.DeclareInSCM, Command = new AdlMenus.DeclareInScmCommand() });
 
             // Add menu
-            if ((MenuField & CoNodeCtxMenus.AdlMkData) == CoNodeCtxMenus.AdlMkData)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlMkData) == ADELEWSViewUI.CoNodeCtxMenus.AdlMkData)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = PresentationResources.DeclareInSCM, Command = new AdlMenus.DeclareInScmCommand() });
 
             // A separator is added only if one of the declare items was added.
@@ -174,29 +174,29 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
             }
 
             // Create private... menu
-            if ((MenuField & CoNodeCtxMenus.AdlMkPriv) == CoNodeCtxMenus.AdlMkPriv)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlMkPriv) == ADELEWSViewUI.CoNodeCtxMenus.AdlMkPriv)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = ADELEWSViewUI_nls.ForcePrivateCheckOut, Command = new AdlMenus.ForcePrivateCheckOutCommand(),
                     Icon = new System.Windows.Controls.Image() { Source = new BitmapImage(new Uri(@"pack://application:,,,/ADELEWSViewUI;component/Resources/Private.png"))} });
 
             // UnCreate private... menu
-            if ((MenuField & CoNodeCtxMenus.AdlRemovePriv) == CoNodeCtxMenus.AdlRemovePriv)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlRemovePriv) == ADELEWSViewUI.CoNodeCtxMenus.AdlRemovePriv)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = PresentationResources.RemovePrivateAcquisition, Command = new AdlMenus.RemovePrivateAcqCommand() });
 
             // Force check out... menu
-            if ((MenuField & CoNodeCtxMenus.AdlForceco) == CoNodeCtxMenus.AdlForceco)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlForceco) == ADELEWSViewUI.CoNodeCtxMenus.AdlForceco)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = ADELEWSViewUI_nls.ForceCheckout, Command = new AdlMenus.ForceCheckoutCommand() });
 
             // Check out... menu
-            if ((MenuField & CoNodeCtxMenus.AdlCheckout) == CoNodeCtxMenus.AdlCheckout)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlCheckout) == ADELEWSViewUI.CoNodeCtxMenus.AdlCheckout)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = PresentationResources.SetAcquisition, Command = new AdlMenus.CheckoutCommand(),
                     Icon = new System.Windows.Controls.Image() { Source = new BitmapImage(new Uri(@"pack://application:,,,/ADELEWSViewUI;component/Resources/Checked-out.png"))} });
 
             // UnCheckout menu
-            if ((MenuField & CoNodeCtxMenus.AdlUnCheckout) == CoNodeCtxMenus.AdlUnCheckout)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlUnCheckout) == ADELEWSViewUI.CoNodeCtxMenus.AdlUnCheckout)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = ADELEWSViewUI_nls.RemoveAcquisition, Command = new AdlMenus.UnCheckoutCommand() });
 
             // Checkin menu
-            if ((MenuField & CoNodeCtxMenus.AdlCi) == CoNodeCtxMenus.AdlCi)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlCi) == ADELEWSViewUI.CoNodeCtxMenus.AdlCi)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = ADELEWSViewUI_nls.CheckIn, Command = new AdlMenus.CheckinCommand() });
 
             if (Menu.Items.Count > nSep)
@@ -206,23 +206,23 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
             }
 
             // Undo Remove... menu
-            if ((MenuField & CoNodeCtxMenus.AdlRestore) == CoNodeCtxMenus.AdlRestore)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlRestore) == ADELEWSViewUI.CoNodeCtxMenus.AdlRestore)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = ADELEWSViewUI_nls.RestoreObject, Command = new AdlMenus.RestoreCommand() });
 
             // Forget Changes... menu
-            if ((MenuField & CoNodeCtxMenus.AdlForget) == CoNodeCtxMenus.AdlForget)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlForget) == ADELEWSViewUI.CoNodeCtxMenus.AdlForget)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = PresentationResources.ForgetLocalChanges, Command = new AdlMenus.ForgetLocalCommand() });
 
             // Move from... menu
-            if ((MenuField & CoNodeCtxMenus.AdlMoveFrom) == CoNodeCtxMenus.AdlMoveFrom)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlMoveFrom) == ADELEWSViewUI.CoNodeCtxMenus.AdlMoveFrom)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = "Declare As...", Command = new AdlMenus.MovedFromCommand(), CommandParameter = this });
 
             // Moved-from and moved-to both use the header "Declare As..." and pass this node so
             // the command knows which file is meant.
-            if ((MenuField & CoNodeCtxMenus.AdlMoveTo) == CoNodeCtxMenus.AdlMoveTo)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlMoveTo) == ADELEWSViewUI.CoNodeCtxMenus.AdlMoveTo)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = "Declare As...", Command = new AdlMenus.MoveToCommand(), CommandParameter = this });
 
-            if ((MenuField & CoNodeCtxMenus.UnRm) == CoNodeCtxMenus.UnRm)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.UnRm) == ADELEWSViewUI.CoNodeCtxMenus.UnRm)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = "Cancel SCM Remove", Command = new AdlMenus.UnRemoveCommand() });
 
             if (Menu.Items.Count > nSep)
@@ -232,11 +232,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
             }
 
             // Add empty line at end of file... menu
-            if ((MenuField & CoNodeCtxMenus.EndOfLine) == CoNodeCtxMenus.EndOfLine)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.EndOfLine) == ADELEWSViewUI.CoNodeCtxMenus.EndOfLine)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = ADELEWSViewUI_nls.AddEmptyLine, Command = new AddEmptyLineCommand() });
 
             // Filter... menu
-            if ((MenuField & CoNodeCtxMenus.FilterMsg) == CoNodeCtxMenus.FilterMsg)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.FilterMsg) == ADELEWSViewUI.CoNodeCtxMenus.FilterMsg)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem()
                 {
                     Header = ADELEWSViewUI_nls.FilterThisMessage,
@@ -249,7 +249,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
             Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = ADELEWSViewUI_nls.Copy, Command = new CopyPathCommand() });
 
             // Filter Types... menu
-            if ((MenuField & CoNodeCtxMenus.FilterTypes) == CoNodeCtxMenus.FilterTypes)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.FilterTypes) == ADELEWSViewUI.CoNodeCtxMenus.FilterTypes)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem()
                 {
                     Header = ADELEWSViewUI_nls.FilterThisPattern,
@@ -259,11 +259,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                 });
 
             // Explore reference...
-            if ((MenuField & CoNodeCtxMenus.Explore) == CoNodeCtxMenus.Explore)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.Explore) == ADELEWSViewUI.CoNodeCtxMenus.Explore)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = ADELEWSViewUI_nls.Explore, Command = new ExploreCommand() });
 
             // Delete file...
-            if ((MenuField & CoNodeCtxMenus.DeleteFile) == CoNodeCtxMenus.DeleteFile)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.DeleteFile) == ADELEWSViewUI.CoNodeCtxMenus.DeleteFile)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem()
                 {
                     Header = ADELEWSViewUI_nls.Delete,
@@ -272,14 +272,14 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                 });
 
             // Quick Review
-            if ((MenuField & CoNodeCtxMenus.QuickReview) == CoNodeCtxMenus.QuickReview)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.QuickReview) == ADELEWSViewUI.CoNodeCtxMenus.QuickReview)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = "Add Quick Review tag", Command = new AddQuickReviewCommand() });
 
             // Full Review
-            if ((MenuField & CoNodeCtxMenus.FullReview) == CoNodeCtxMenus.FullReview)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.FullReview) == ADELEWSViewUI.CoNodeCtxMenus.FullReview)
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = "Add Full Review tag", Command = new AddFullReviewCommand() });
 
-            if ((MenuField & CoNodeCtxMenus.AdlLocalDiff) == CoNodeCtxMenus.AdlLocalDiff)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.AdlLocalDiff) == ADELEWSViewUI.CoNodeCtxMenus.AdlLocalDiff)
             {
                 // This separator is unconditional and comes right after Copy or another item,
                 // never after nSep tracking.
@@ -287,7 +287,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = "Show local modification...", Command = new AdlMenus.LocalDiffCommand() });
             }
 
-            if ((MenuField & CoNodeCtxMenus.Compare) == CoNodeCtxMenus.Compare)
+            if ((MenuField & ADELEWSViewUI.CoNodeCtxMenus.Compare) == ADELEWSViewUI.CoNodeCtxMenus.Compare)
             {
                 Menu.Items.Add(new System.Windows.Controls.Separator());
                 Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = ADELEWSViewUI_nls.SCMCompare, Command = new AdlMenus.CompareCommand() });

@@ -17,6 +17,17 @@ namespace QuavaNex.VisualStudio.CATSCMBase.Properties
         }
 
         /// <summary>
+        /// Saves the values read or set. A value still at its default is set again first: Mono
+        /// writes such a value empty, and the empty value would then win over the default.
+        /// </summary>
+        public override void Save()
+        {
+            foreach (SettingsPropertyValue value in PropertyValues)
+                value.PropertyValue = value.PropertyValue;
+            base.Save();
+        }
+
+        /// <summary>
         /// What the SCM helper pane shows, as ADLEngineUI.csVisu flags; 1 (current change set only)
         /// by default.
         /// </summary>

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using QuavaNex.VisualStudio.CATSCMBase;
 using QuavaNex.VisualStudio.CATWSInterop;
 
 namespace QuavaNex.VisualStudio.CATWSViewBase.Model
@@ -96,6 +97,14 @@ namespace QuavaNex.VisualStudio.CATWSViewBase.Model
         private void OnDelete(object sender, EventArgs e)
         {
             Delete();
+            if (_parent == null && !Directory.Exists(_fullPath))
+            {
+                // The open workspace is deleted: it is left, and the view is as before any open.
+                CatToolServices.Instance.CurrentWorkspacePath = "";
+                CatToolServices.Instance.WorkspaceName = "";
+                CatEventManager.Instance().SendRequestEvent(new CatEventArgs("", "", CATCommands.ECMD_CATWsExit, ""));
+                return;
+            }
             CatEventManager.Instance().SendRequestEvent(new CatEventArgs("", "", CATCommands.CatCommandRefreshTree, ""));
         }
     }

@@ -34,8 +34,7 @@ namespace QuavaNex.VisualStudio.SCM.ADELEWSVUI
 
 		/// <summary>
 		/// Recomputes icon, bold font, label and menu flags from the fields; call it after any
-		/// field changes. Flags are only ever added, never cleared, so closing a set keeps its
-		/// earlier menu entries.
+		/// field changes. The menu flags follow the set's current state.
 		/// </summary>
 		public void UpdateNode()
 		{
@@ -57,7 +56,7 @@ namespace QuavaNex.VisualStudio.SCM.ADELEWSVUI
 			Text = ToString();
 			// Every change set can have its description edited; closing and "Set as current" need
 			// an opened set, and the latter also needs it not to be current already.
-			menuField |= SCMCSNodeCtxMenu.cs_set_cs;
+			menuField = SCMCSNodeCtxMenu.cs_set_cs;
 			if ("OPENED" == _csStatus)
 			{
 				menuField |= SCMCSNodeCtxMenu.cs_close_cs;

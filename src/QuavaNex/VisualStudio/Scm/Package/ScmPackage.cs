@@ -5,9 +5,7 @@ using System.Runtime.InteropServices;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using QuavaNex.VisualStudio.ADELEWSViewUI;
-using QuavaNex.VisualStudio.ADELEWSViewUI.WsExplorer;
 using QuavaNex.VisualStudio.CATWSViewBase;
-using QuavaNex.VisualStudio.CATWSViewBase.WsExplorer;
 using QuavaNex.VisualStudio.IDE.Application.Shell.Services;
 using QuavaNex.VisualStudio.Scm.Application.Services;
 
@@ -15,17 +13,15 @@ namespace QuavaNex.VisualStudio.Scm.Package
 {
     /// <summary>
     /// Registers the workspace shell and UI services and the SCM helper window; when an ADELE
-    /// environment (ADL_WS) is detected, shows the workspace view with the ADELE toolbar and
-    /// creates the WPF workspace explorer.
+    /// environment (ADL_WS) is detected, shows the workspace view with the ADELE toolbar and,
+    /// where WPF runs, the WPF workspace explorer's tool window.
     /// </summary>
     [Guid("5a0bd7e8-1c1f-4f44-9d43-63a3a9c6d1b2")]
     [ProvideToolWindow(typeof(WorkspaceViewPane))]
     [ProvideToolWindow(typeof(ScmInfoPane))]
+    [ProvideToolWindow(typeof(WsExplorerToolWindow))]
     public sealed class ScmPackage : Microsoft.VisualStudio.Shell.Package
     {
-        /// <summary>The WPF workspace explorer, where WPF runs.</summary>
-        private object _explorer;
-
         protected override void Initialize()
         {
             base.Initialize();
@@ -38,14 +34,9 @@ namespace QuavaNex.VisualStudio.Scm.Package
             WorkspaceViewPane.Adaptor = new ADLEngineUI();
             ShowToolWindow(typeof(ScmInfoPane).GUID);
             ShowToolWindow(typeof(WorkspaceViewPane).GUID);
-            // WPF does not run under Mono: there the explorer is built but not created.
+            // WPF does not run under Mono: there the explorer is built but not shown.
             if (Type.GetType("Mono.Runtime") == null)
-                CreateExplorer();
-        }
-
-        private void CreateExplorer()
-        {
-            _explorer = new XamlWsExplorerPane(new WsXAdlPaneModel());
+                ShowToolWindow(typeof(WsExplorerToolWindow).GUID);
         }
 
         private void ShowToolWindow(Guid guid)
