@@ -1,6 +1,5 @@
 // Wizard dialog showing CatWizardCont pages one at a time with Previous, Next, Finish and Cancel.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -12,18 +11,18 @@ namespace QuavaNex.VisualStudio.CATWSDialog
     /// </summary>
     public class CatWizardForm : Form
     {
-        private readonly List<CatWizardCont> _pages = new List<CatWizardCont>();
-        private int _curPage = -1;
-
         public Panel panel1;
         public Button PreviousBtn;
         public Button NextBtn;
         public Button FinishBtn;
         public Button CancelBtn;
 
+        private readonly CatWizardPages _wizard;
+
         public CatWizardForm()
         {
             InitializeComponent();
+            _wizard = new CatWizardPages(panel1);
         }
 
         /// <summary>Adds a page after the others.</summary>
@@ -31,7 +30,7 @@ namespace QuavaNex.VisualStudio.CATWSDialog
         {
             if (page == null)
                 return;
-            _pages.Add(page);
+            _wizard.Pages.Add(page);
             // The page area follows the dialog size (it is anchored on all sides).
             var size = panel1.Size;
             ClientSize = new Size(Math.Max(size.Width, page.Width), Math.Max(size.Height, page.Height) + 44);
@@ -40,55 +39,35 @@ namespace QuavaNex.VisualStudio.CATWSDialog
         /// <summary>Shows and activates the first page.</summary>
         public void StartDialog()
         {
-            if (_pages.Count < 1)
+            if (_wizard.Pages.Count < 1)
                 return;
-            ShowPage(0);
-        }
-
-        /// <summary>The page shown.</summary>
-        private CatWizardCont CurrentPage
-        {
-            get { return _curPage >= 0 && _curPage < _pages.Count ? _pages[_curPage] : null; }
-        }
-
-        private void ShowPage(int index)
-        {
-            _curPage = index;
-            var page = _pages[index];
-            panel1.Controls.Clear();
-            page.Dock = DockStyle.Fill;
-            panel1.Controls.Add(page);
-            page.OnActivate();
+            _wizard.Show(0);
             UpdateButtons();
         }
 
         private void UpdateButtons()
         {
-            var page = CurrentPage;
-            PreviousBtn.Enabled = _curPage > 0;
-            NextBtn.Enabled = _curPage < _pages.Count - 1;
-            FinishBtn.Enabled = page != null && (page.IsFinishable() || _curPage == _pages.Count - 1);
+            var page = _wizard.Current;
+            PreviousBtn.Enabled = _wizard.Index > 0;
+            NextBtn.Enabled = !_wizard.IsLast;
+            FinishBtn.Enabled = page != null && (page.IsFinishable() || _wizard.IsLast);
         }
 
         private void PreviousBtn_Click(object sender, EventArgs e)
         {
-            var page = CurrentPage;
-            if (page == null || _curPage == 0 || !page.OnPrevious())
-                return;
-            ShowPage(_curPage - 1);
+            if (_wizard.Previous())
+                UpdateButtons();
         }
 
         private void NextBtn_Click(object sender, EventArgs e)
         {
-            var page = CurrentPage;
-            if (page == null || _curPage >= _pages.Count - 1 || !page.OnNext())
-                return;
-            ShowPage(_curPage + 1);
+            if (_wizard.Next())
+                UpdateButtons();
         }
 
         private void FinishBtn_Click(object sender, EventArgs e)
         {
-            var page = CurrentPage;
+            var page = _wizard.Current;
             if (page == null || !page.OnFinish())
                 return;
             DialogResult = DialogResult.OK;
@@ -96,7 +75,7 @@ namespace QuavaNex.VisualStudio.CATWSDialog
 
         private void CancelBtn_Click(object sender, EventArgs e)
         {
-            foreach (var page in _pages)
+            foreach (var page in _wizard.Pages)
                 page.OnCancel();
             DialogResult = DialogResult.Cancel;
         }

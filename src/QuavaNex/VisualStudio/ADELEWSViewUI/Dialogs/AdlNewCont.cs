@@ -1,6 +1,5 @@
 // Container of the new-workspace wizard pages, with Previous and Next; the hosting dialog finishes or cancels.
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using QuavaNex.VisualStudio.CATWSDialog;
@@ -14,17 +13,16 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     /// </summary>
     public class AdlNewCont : UserControl
     {
-        private readonly List<CatWizardCont> _pages = new List<CatWizardCont>();
-        /// <summary>-1 until StartDialog shows the first page.</summary>
-        private int _curPage = -1;
-
         public Panel panel1;
         public Button PreviousBtn;
         public Button NextBtn;
 
+        private readonly CatWizardPages _wizard;
+
         public AdlNewCont()
         {
             InitializeComponent();
+            _wizard = new CatWizardPages(panel1);
         }
 
         /// <summary>Adds a page after the others.</summary>
@@ -32,7 +30,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         {
             if (page == null)
                 return;
-            _pages.Add(page);
+            _wizard.Pages.Add(page);
             // The page area follows the control size (it is anchored on all sides).
             var size = panel1.Size;
             Size = new Size(Math.Max(size.Width, page.Width), Math.Max(size.Height, page.Height) + 36);
@@ -41,41 +39,34 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         /// <summary>Shows and activates the first page.</summary>
         public void StartDialog()
         {
-            if (_pages.Count < 1)
+            if (_wizard.Pages.Count < 1)
                 return;
-            ShowPage(0);
+            _wizard.Show(0);
+            UpdateButtons();
             // A single page has nowhere to move.
-            if (_pages.Count == 1)
+            if (_wizard.Pages.Count == 1)
             {
                 PreviousBtn.Visible = false;
                 NextBtn.Visible = false;
             }
         }
 
-        private void ShowPage(int index)
+        private void UpdateButtons()
         {
-            _curPage = index;
-            var page = _pages[index];
-            panel1.Controls.Clear();
-            page.Dock = DockStyle.Fill;
-            panel1.Controls.Add(page);
-            page.OnActivate();
-            PreviousBtn.Enabled = _curPage > 0;
-            NextBtn.Enabled = _curPage < _pages.Count - 1;
+            PreviousBtn.Enabled = _wizard.Index > 0;
+            NextBtn.Enabled = !_wizard.IsLast;
         }
 
         private void PreviousBtn_Click(object sender, EventArgs e)
         {
-            if (_curPage <= 0 || _curPage >= _pages.Count || !_pages[_curPage].OnPrevious())
-                return;
-            ShowPage(_curPage - 1);
+            if (_wizard.Previous())
+                UpdateButtons();
         }
 
         private void NextBtn_Click(object sender, EventArgs e)
         {
-            if (_curPage < 0 || _curPage >= _pages.Count - 1 || !_pages[_curPage].OnNext())
-                return;
-            ShowPage(_curPage + 1);
+            if (_wizard.Next())
+                UpdateButtons();
         }
 
         private void InitializeComponent()

@@ -1,7 +1,5 @@
 // Dialog asking the source and target of an element move (adl_mv), given as paths in the workspace.
-using System;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
 using QuavaNex.VisualStudio.CATSCMBase;
 
@@ -41,11 +39,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
         private static string ToShortPath(string path)
         {
-            path = path.Trim();
-            var wsPath = CatToolServices.Instance.CurrentWorkspacePath;
-            if (string.IsNullOrEmpty(wsPath) || !path.StartsWith(wsPath, StringComparison.OrdinalIgnoreCase))
-                return path;
-            return path.Substring(wsPath.Length).TrimStart('\\', '/');
+            return CatToolServices.FromFullPathToRelative(path.Trim());
         }
 
         private void InitializeComponent()
