@@ -331,12 +331,10 @@ namespace ADELEWSViewUI.Tests
             Assert.EndsWith(" (2/3)", Node(1, 0).Text);
 
             string offered = null;
-            // Mono's Path.GetDirectoryName gives the offered pattern '/' separators; the user edits
-            // it to the listing's '\\' ones.
             Ui.Answer(f => f is ScmHelperFilterEditionDialog && (offered = ((ScmHelperFilterEditionDialog)f).Filter) != null
-                           && (Ui.Find<TextBox>(f).Text = offered.Replace('/', '\\')) != null && Ui.Close(f, DialogResult.OK));
+                           && Ui.Close(f, DialogResult.OK));
             FileMenu(ADELEWSViewUI_nls.FilterThisPattern, FileNode(1, src + "new.cpp"));
-            Assert.Equal(src + "*.cpp", offered);
+            Assert.Equal(@"FwA\ModA.m\src\*.cpp", offered);
             Assert.Empty(Kids(1, 0));
             Assert.EndsWith(" (0/3)", Node(1, 0).Text);
 

@@ -225,7 +225,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             string ext = node.Tag.ToString();
             // Turns the selected entry into a pattern of the same folder and extension, e.g.
             // "src\a\file.cpp" gives "src\a\*.cpp". The user may edit it before it is stored.
-            string filter = System.IO.Path.Combine(Path.GetDirectoryName(ext), "*" + Path.GetExtension(ext));
+            string filter = System.IO.Path.Combine(Path.GetDirectoryName(ext), "*" + Path.GetExtension(ext)).Replace(Path.DirectorySeparatorChar, '\\');
 
             using (ScmHelperFilterEditionDialog dialog = new ScmHelperFilterEditionDialog(filter))
             {
