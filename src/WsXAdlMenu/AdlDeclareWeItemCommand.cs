@@ -29,9 +29,8 @@ namespace WsXAdlMenu
             try
             {
                 IEnumerable<WsExploreElement> selection = XamlWsExplorerPane.Selection;
-                // An empty selection returns early, yet the refresh and cleanup after the try
-                // block still run.
-                if (selection.Count() == 0) return;
+                // An empty selection declares nothing; the cursor is reset before returning.
+                if (selection.Count() == 0) { System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default; return; }
 
                 foreach (WsExploreElement element in selection)
                 {

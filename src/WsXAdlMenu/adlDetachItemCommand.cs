@@ -46,9 +46,8 @@ namespace WsXAdlMenu
             {
                 DTE2 pDte2 = (DTE2)CatToolServices.Instance.ServiceProvider.GetService(typeof(EnvDTE.DTE));
                 IEnumerable<WsExploreElement> selection = XamlWsExplorerPane.Selection;
-                // Returning here from inside the try still runs the status bar and cursor cleanup
-                // after the catch.
-                if (selection.Count() == 0) return;
+                // An empty selection detaches nothing; the cursor is reset before returning.
+                if (selection.Count() == 0) { System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default; return; }
                 // Starts at one so the first item reports as 1 of total.
                 int indexUser = 1;
                 int total = selection.Count();

@@ -157,7 +157,8 @@ namespace ADELEWSViewUI.Tests
             var tree = Tree(pane);
             Click(pane, "csStripBtn");
             TreeNode root = tree.Nodes[0];
-            Ui.Run(() => tree.SelectedNodes = new List<TreeNode> { root });
+            // The set is created under the node whose menu is used, whatever node is selected.
+            Ui.Run(() => tree.SelectedNodes = new List<TreeNode> { tree.Nodes[1] });
 
             AnswerInput("Fix A");
             Menu(root, "Create change set");

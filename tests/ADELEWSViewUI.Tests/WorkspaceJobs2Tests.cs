@@ -22,10 +22,11 @@ namespace ADELEWSViewUI.Tests
 
         /// <summary>
         /// Session.Start, after dropping the helper window the services keep from an earlier host
-        /// of this process.
+        /// of this process, with the helper pane in its default view whatever an earlier test chose.
         /// </summary>
         private static Session Start()
         {
+            QuavaNex.VisualStudio.CATSCMBase.Properties.Settings.Default.HelperConfig = 0;
             typeof(AdlAdeleServices).GetField("_scmWindow", BindingFlags.Instance | BindingFlags.NonPublic)
                 .SetValue(AdlAdeleServices.Instance, null);
             return Session.Start();

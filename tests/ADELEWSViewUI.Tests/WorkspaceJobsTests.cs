@@ -160,6 +160,29 @@ namespace ADELEWSViewUI.Tests
             Ui.Run(() => s.Button("New").PerformClick());
             Assert.Equal("R420", level);
             Assert.Equal(new[] { "FwA", "FwB" }, listed);
+
+            // A tree of the parent without frameworks is a warning, after which the action window is hidden.
+            bool shown = true;
+            Ui.Answer(form =>
+            {
+                if (!(form is CatWorkspaceDlg))
+                    return false;
+                Ui.Find<TextBox>(form, "_wsNameEdit").Text = "W4";
+                Ui.Find<TextBox>(form, "_wsParentEdit").Text = "Parent";
+                Ui.Find<TextBox>(form, "_TreeTB").Text = "OtherTree";
+                Ui.Find<TextBox>(form, "_wsDirEdit").Text = s.Store.Images;
+                // Clicked from the dialog's own loop, where the warning is answered.
+                form.BeginInvoke((MethodInvoker)(() =>
+                {
+                    Ui.Find<AdlNewCont>(form).NextBtn.PerformClick();
+                    shown = CatwsViewTools.CurActionDlg.Visible;
+                    form.CancelButton.PerformClick();
+                }));
+                return true;
+            });
+            Ui.Run(() => s.Button("New").PerformClick());
+            Assert.Equal(new[] { ADELEWSViewUI_nls.NoFWFoundInParentWS }, Ui.Messages);
+            Assert.False(shown);
         }
 
         [Fact]

@@ -576,9 +576,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             CatToolServices.ActionMngr.MacroAction = ADELEWSViewUI_nls.Publishing;
             Cursor.Current = Cursors.WaitCursor;
 
-            // On a successful publish the method returns early, so the completed-analytics event
-            // is only sent when Publish returns non-zero. On that path the cursor is also left as
-            // the wait cursor.
+            // When Publish returns non-zero, the failed-analytics event is sent and the cursor is
+            // left as the wait cursor.
             if (0 == AdlAdeleServices.Instance.Publish())
             {
                Cursor.Current = Cursors.Default;
@@ -587,11 +586,13 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                        CATCommands.CMDWORKSPACESTRUCTURE_V1,
                        string.Empty));
                CatToolServices.ActionMngr.MacroAction = string.Empty;
+               if(null != l_analyticsService)
+                  l_analyticsService.SendEventAsync("usage.rdTools.ideExtension2.VisualStudio.publishScmWorkspaceCompletedEvent");
                return;
             }
 
             if(null != l_analyticsService)
-               l_analyticsService.SendEventAsync("usage.rdTools.ideExtension2.VisualStudio.publishScmWorkspaceCompletedEvent");
+               l_analyticsService.SendEventAsync("usage.rdTools.ideExtension2.VisualStudio.publishScmWorkspaceFailedEvent");
          }
          catch (Exception)
          {
@@ -831,9 +832,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
          catch (Exception ex)
          {
             CatLogManager.SendMail(ex, null);
+            return false;
          }
-         // True is also returned when an exception was caught and mailed, so a caller cannot tell
-         // a failure from a success through the return value.
          return true;
       }
 
@@ -1156,11 +1156,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       {
          string l_tempDiff = Settings.Default.comparisonTool;
          string l_diff = CatToolServices.Instance.GetEnvValue("ADL_DIFF_TOOL");
-         // When the configured comparison tool differs from ADL_DIFF_TOOL, the tool's directory is
-         // appended to PATH and ADL_DIFF_TOOL is set to its file name. The previous state returned
-         // by OverWriteEnvironment is kept in afterChangeDictionary. This throws if comparisonTool
-         // is null.
-         if (!l_tempDiff.Equals(l_diff))
+         // When the configured comparison tool is neither ADL_DIFF_TOOL nor, after an earlier call,
+         // its file name there, the tool's directory is appended to PATH and ADL_DIFF_TOOL is set
+         // to its file name. The previous state returned by OverWriteEnvironment is kept in
+         // afterChangeDictionary. This throws if comparisonTool is null.
+         if (!l_tempDiff.Equals(l_diff) && !Path.GetFileName(l_tempDiff).Equals(l_diff))
          {
             //Adding temporary the comparison tool to the environment. It will be removed at the close of SCMTools
             string l_env = CatToolServices.Instance.BuildEnv;

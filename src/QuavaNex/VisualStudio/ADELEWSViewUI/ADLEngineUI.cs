@@ -188,6 +188,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       string AdlWsName = CatToolServices.Instance.GetEnvValue("ADL_WS") + "_";
       bool local = tn0.Name.Contains(AdlWsName);
+      int count = 0;
+      int countContent = 0;
+      int countContentDel = 0;
 
       using (StreamReader sr = new StreamReader(tempfile))
       {
@@ -213,10 +216,6 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           line = sr.ReadLine(); // line 1 or mid[3] if depth > 1
 
           System.Diagnostics.Debug.Write("0");
-
-          int count = 0;
-          int countContent = 0;
-          int countContentDel = 0;
 
           if (line != null && line.StartsWith("____CREATED", StringComparison.Ordinal))
           {
@@ -321,7 +320,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       const string oldEnv = "ADL_DIFF_TOOL";
       string adlDiffTool = Settings.Default.comparisonTool;
 
-      if (!adlDiffTool.Equals(CatToolServices.Instance.GetEnvValue(oldEnv)))
+      if (!adlDiffTool.Equals(CatToolServices.Instance.GetEnvValue(oldEnv)) && !Path.GetFileName(adlDiffTool).Equals(CatToolServices.Instance.GetEnvValue(oldEnv)))
       {
         string itemEnv = CatToolServices.Instance.BuildEnv;
         string directory = Path.GetDirectoryName(adlDiffTool);
@@ -945,10 +944,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           CatInfoDlgManager.UpdateStatusBar(ADELEWSViewUI_nls.WorkspacePublished);
           CatEventManager.Instance().SendRequestEvent(new CatEventArgs("", "", CATCommands.CmdSynchronize, ""));
           CatwsViewTools.CurActionDlg.NoShow();
+          if (analytics != null)
+            analytics.SendEventAsync("usage.rdTools.ideExtension.VisualStudio.publishScmWorkspaceCompletedEvent");
           return;
         }
         if (analytics != null)
-          analytics.SendEventAsync("usage.rdTools.ideExtension.VisualStudio.publishScmWorkspaceCompletedEvent");
+          analytics.SendEventAsync("usage.rdTools.ideExtension.VisualStudio.publishScmWorkspaceFailedEvent");
       }
       catch (Exception)
       {
@@ -1031,11 +1032,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         CatLogManager.SendMail(exc, null);
       }
       var nodes = AdlAdeleServices.Instance.ScmTreeView.Nodes[0];
-      Parallel.ForEach(nodes.Nodes.Cast<ScmCsInfoNode>(), csnodeI =>
+      foreach (ScmCsInfoNode csnodeI in nodes.Nodes.Cast<ScmCsInfoNode>())
                                                  {
                                                    System.Diagnostics.Debug.Write("noeud " + csnodeI._csDescr + "\n");
                                                    AdlDisplayCs(csnodeI);
-                                                 });
+                                                 }
 
       if (null != localCs)
       {
@@ -1387,6 +1388,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       catch (Exception exc)
       {
         CatLogManager.SendMail(exc, null);
+        return false;
       }
       return true;
     }
@@ -2234,7 +2236,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     static public void AdlCompareUi(string fileName, int type)
     {
       if (!File.Exists(fileName)) return;
-      if (Path.GetExtension("filepath") == "dll")
+      if (Path.GetExtension(fileName) == ".dll")
         return;
 
       switch (type)

@@ -94,7 +94,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             // Children under the first node and under each child of the second node are cleared so
             // the tree does not refresh itself against the old workspace; this requires at least
             // two root nodes.
-            if (ScmTreeView != null && ScmTreeView.Nodes.Count > 0)
+            if (ScmTreeView != null && ScmTreeView.Nodes.Count > 1)
             {
                 ScmTreeView.SuspendLayout();
                 ScmTreeView.Nodes[0].Nodes.Clear(); // Avoids tree auto refresh
@@ -144,6 +144,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             catch (Exception ex)
             {
                 CatLogManager.SendMail(ex);
+                return 1;
             }
             return 0;
         }

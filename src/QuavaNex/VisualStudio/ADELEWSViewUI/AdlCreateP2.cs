@@ -81,9 +81,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                     MessageBox.Show(ADELEWSViewUI_nls.NoFWFoundInParentWS, ADELEWSViewUI_nls.Warning, MessageBoxButtons.OK,
                         MessageBoxIcon.Hand);
                     // No frameworks is a warning, not a failure; the page still activates.
-                    return true;
+                    res = true;
                 }
-                res = VisualizeInTree(linkTree);
+                else
+                    res = VisualizeInTree(linkTree);
             }
             catch (Exception ex)
             {

@@ -507,7 +507,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 						return;
 					var allPathes = new StringBuilder();
                     // Check-in is batched at 900 characters, like check-out.
-                    foreach (ScmInfoNode node in nodes)
+                    foreach (ScmInfoNode node in System.Linq.Enumerable.OfType<ScmInfoNode>(nodes))
                     {
                         string currPath = String.Format("\"{0}\"", node.RelativePath);
                         allPathes.Append(" " + currPath);
@@ -847,7 +847,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                                     // Trees already linked are also skipped, so running this again
                                     // links nothing twice.
                                     if (ws.Tree == null) continue;
-                                    if (ws.Tree.Contains(tree)) continue;
+                                    if (Array.IndexOf(ws.Tree.Split(';'), tree) >= 0) continue;
 									var cmd = string.Format("adl_link_ws {0} -parent_ws {1} -tree {2}", ws.Name, ws.Parent, tree);;
 									var uiCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.LinkWithTrees); 			
 									uiCmd.OutputPane=CatwsViewTools.Instance().GetBuildOutputPane("SCM");

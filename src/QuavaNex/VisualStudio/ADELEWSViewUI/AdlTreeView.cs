@@ -56,6 +56,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             {
                 MessageBox.Show( cmd.Errtrace );
                 Cursor.Current = Cursors.Default;
+                File.Delete(scmfile);
                 return base.EditValue(context, provider, value);
 
             }

@@ -357,9 +357,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         else
         {
           ScmCsInfoNode csNode = new ScmCsInfoNode(csId, "OPENED", ib._TBEdit.Text, "FALSE");
-          // The new change set is added under the first selected node, so a selection must exist
-          // when this menu item is used.
-          treeView1.SelectedNodes[0].Nodes.Add(csNode);
+          // The new change set is added under the change-set node whose menu holds this item.
+          _csNode.Nodes.Add(csNode);
           csNode._OnChCs(null, null);
         }
 

@@ -47,12 +47,18 @@ namespace  QuavaNex.VisualStudio.ADELEWSViewUI
                 return;
             CurTab = 0;
             WizardPage curWiz = TabList[CurTab];
+            panel1.Children.Clear();
             panel1.Children.Add(curWiz.view);
 
             if (curWiz != null)
                 curWiz.model.OnActivate();
             PreviousBtn.IsEnabled = false;
             PreviousBtn.Opacity = 0.5;
+            // A restarted wizard may have left Next disabled on its last page or both hidden.
+            NextBtn.IsEnabled = true;
+            NextBtn.Opacity = 1;
+            NextBtn.Visibility = Visibility.Visible;
+            PreviousBtn.Visibility = Visibility.Visible;
 
             NextBtn.Focus();
 

@@ -62,8 +62,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
         protected override void Menu_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
             // Separators and command-bound items have no Name (or a Source that is not a
-            // MenuItem). In the second case the cast yields null and reading Name throws.
-            string sName = (e.Source as System.Windows.Controls.MenuItem).Name;
+            // MenuItem, which gives no name either).
+            string sName = (e.Source as System.Windows.Controls.MenuItem)?.Name;
 
             if (sName == "ComputeOpened")
             {

@@ -44,7 +44,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
 
         protected override void Menu_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            string sName = (e.Source as System.Windows.Controls.MenuItem).Name;
+            string sName = (e.Source as System.Windows.Controls.MenuItem)?.Name;
 
             if (sName == "SimulatePromotion")
             {

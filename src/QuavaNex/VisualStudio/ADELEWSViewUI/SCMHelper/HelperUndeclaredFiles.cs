@@ -71,8 +71,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
         {
             // Right click management
             MenuItem menuItem = e.Source as MenuItem;
-            // Throws if the click source is not a MenuItem, since the cast result is not checked.
-            string cmdKey = menuItem.Name;
+            // A click source that is not a MenuItem gives no key.
+            string cmdKey = menuItem?.Name;
             switch (cmdKey)
             {
                 case "RemoveBakFiles":

@@ -139,7 +139,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
         {
             // Right click management
             MenuItem menuItem = e.Source as MenuItem;
-            string cmdKey = menuItem.Name;
+            string cmdKey = menuItem?.Name;
             switch(cmdKey)
             {
                 case "CheckWs":

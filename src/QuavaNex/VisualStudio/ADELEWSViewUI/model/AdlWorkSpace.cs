@@ -103,18 +103,18 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
                         // Change WS parameters
                         string[] splitline = line.Split(';');
                         // Field 8 of a _WS line is the parent; it is appended only if not already
-                        // contained. Example: "A" followed by "B" gives "A;B".
+                        // listed. Example: "A" followed by "B" gives "A;B".
                         if( splitline.Length > 8 )
                         {
                             if (_parent.Length == 0)
                                 _parent = splitline[8];
-                            else if (!_parent.Contains(splitline[8]))
+                            else if (Array.IndexOf(_parent.Split(';'), splitline[8]) < 0)
                                 _parent += ";" + splitline[8];
 
                         }
                         // Fields 13 and 14 are needed; the length check keeps short lines from
                         // throwing.
-                        if (splitline.Length > 15)
+                        if (splitline.Length > 14)
                         {
                             // A plain assignment here replaces any earlier flags, and the promote
                             // flag is OR-ed on top of it.
@@ -136,7 +136,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
                         {
                             if (AssocTree.Length == 0)
                                 AssocTree = splitline[2];
-                            else if (!AssocTree.Contains(splitline[2]))
+                            else if (Array.IndexOf(AssocTree.Split(';'), splitline[2]) < 0)
                                 AssocTree += string.Format( ";{0}", splitline[2]);
                         }
                     }
