@@ -319,8 +319,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       const string oldEnv = "ADL_DIFF_TOOL";
       string adlDiffTool = Settings.Default.comparisonTool;
+      string currentTool = CatToolServices.Instance.GetEnvValue(oldEnv);
 
-      if (!adlDiffTool.Equals(CatToolServices.Instance.GetEnvValue(oldEnv)) && !Path.GetFileName(adlDiffTool).Equals(CatToolServices.Instance.GetEnvValue(oldEnv)))
+      if (!adlDiffTool.Equals(currentTool) && !Path.GetFileName(adlDiffTool).Equals(currentTool))
       {
         string itemEnv = CatToolServices.Instance.BuildEnv;
         string directory = Path.GetDirectoryName(adlDiffTool);
