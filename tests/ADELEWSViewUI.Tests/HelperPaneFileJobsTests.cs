@@ -445,7 +445,7 @@ namespace ADELEWSViewUI.Tests
             Assert.True(File.Exists(F(src + "new.cpp")));
 
             Confirm();
-            FileMenu(ADELEWSViewUI_nls.Delete, FileNode(1, src + "new.cpp"));
+            FileMenu(ADELEWSViewUI_nls.Delete, FileNode(1, src + "new.cpp"), Node(1, 0));
             Assert.False(File.Exists(F(src + "new.cpp")));
         }
 

@@ -375,8 +375,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             string localPath;
             // Each entry is tried on its own, so one locked or protected file does not stop the
             // rest. A path that is neither an existing file nor a directory is passed over without
-            // a message.
-            foreach (ScmInfoNode item in c)
+            // a message. Entries that are not ScmInfoNode are skipped, as in the list above.
+            foreach (ScmInfoNode item in c.OfType<ScmInfoNode>())
             {
                 try
                 {

@@ -133,7 +133,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
         }
 
         /// <summary>
-        /// Assumes the click source is a MenuItem; only "CheckWs" is handled.
+        /// A click source that is not a MenuItem gives no name; only "CheckWs" is handled.
         /// </summary>
         protected override void Menu_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
