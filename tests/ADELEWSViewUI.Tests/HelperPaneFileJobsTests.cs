@@ -249,7 +249,7 @@ namespace ADELEWSViewUI.Tests
             Assert.Contains(H + ADELEWSViewUI_nls.IsNotHere + "|5", Kids(1, 3));
 
             Ui.Answer(f => f is MovedFromDlg && Pick((MovedFromDlg)f, H));
-            FileMenu("Declare As...", FileNode(1, h2));
+            FileMenu("Declare As...", FileNode(1, h2), Node(1, 0));
             Assert.Contains(h2, CheckedOut());
             Assert.EndsWith("// moved\n", File.ReadAllText(F(h2)));
 

@@ -1264,7 +1264,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 			    // Read Remove files
 				var nodes = new ArrayList(AdlAdeleServices.Instance.ScmTreeView.SelectedNodes);
                 // No try here, so an exception reaches the menu caller.
-                foreach (ScmInfoNode node in nodes)
+                foreach (ScmInfoNode node in System.Linq.Enumerable.OfType<ScmInfoNode>(nodes))
                     {
                         var path = Path.Combine(CatToolServices.Instance.CurrentWorkspacePath, node.Tag.ToString());
                         // Only selected nodes whose file exists on disk are offered for linking.
