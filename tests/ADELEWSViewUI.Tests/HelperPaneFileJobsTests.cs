@@ -1,4 +1,4 @@
-// Tests of the SCM helper pane's per-file and per-category commands (issue 11, jobs 6 to 9) run from the start.
+// Tests of the SCM helper pane's per-file and per-category commands run from the start.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -129,7 +129,7 @@ namespace ADELEWSViewUI.Tests
             }
         }
 
-        // ---------------------------------------------------------------- job 6
+        // ---------------------------------------------------------------- source-control commands
 
         [Fact]
         public void CheckInAfterSaveAllThenCheckOutFromPromotionListThenUndo()
@@ -267,7 +267,7 @@ namespace ADELEWSViewUI.Tests
             return Ui.Close(dlg, DialogResult.OK);
         }
 
-        // ---------------------------------------------------------------- job 7
+        // ---------------------------------------------------------------- comparisons
 
         /// <summary>The user settings file that Mono's settings provider writes for the tests; null before any save.</summary>
         private static string UserConfig()
@@ -314,7 +314,7 @@ namespace ADELEWSViewUI.Tests
             Assert.Contains("+// a.cpp in cs", log);
         }
 
-        // ---------------------------------------------------------------- job 8
+        // ---------------------------------------------------------------- filters
 
         [Fact]
         public void FiltersFromNodeMenusCategoryToggleAndFilterDialogHideAndCountEntries()
@@ -419,7 +419,7 @@ namespace ADELEWSViewUI.Tests
             }
         }
 
-        // ---------------------------------------------------------------- job 9
+        // ---------------------------------------------------------------- file tools
 
         [Fact]
         public void EndLineAddedBackupFilesRemovedAndFileDeleted()

@@ -1,4 +1,4 @@
-// Tests of the SCM helper pane's jobs (issue 11, jobs 1 to 5) run from the start, and of the pane's views and resources.
+// Tests of the SCM helper pane's jobs run from the start, and of the pane's views and resources.
 using System;
 using System.Collections.Generic;
 using System.IO;
