@@ -299,14 +299,14 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                l_cmd.Trace.Append(l_line);
                if (l_line == null)
                   continue;
-               string[] array = l_line.Split(';');
+               string[] l_array = l_line.Split(';');
                // At least 8 fields are needed. The fifth field is the path, with forward slashes
                // converted, and the seventh is the status. The split keeps empty fields here,
                // unlike the other readers.
-               if (array.Length <= 7) 
+               if (l_array.Length <= 7) 
                     continue;
 
-               l_results.Add(new ChangeSetElement { Path = array[4].Replace('/', Path.DirectorySeparatorChar), Status = array[6] });
+               l_results.Add(new ChangeSetElement { Path = l_array[4].Replace('/', Path.DirectorySeparatorChar), Status = l_array[6] });
             }
          }
          // With DebugMode above 20, the temp file is kept and its content is added to the trace.
@@ -447,8 +447,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       /// Execute the engine for analysing the modifications of the workspace compared to ITS version
       /// </summary>
       /// <param name="tempfile">temporary file for result (queried)</param>
-      /// <param name="c">recorded command for in-depth query</param>
-      public static void AdlCheck(string tempfile, out CatDosCommand c)
+      /// <param name="scmCmd">recorded command for in-depth query</param>
+      public static void AdlCheck(string tempfile, out CatDosCommand scmCmd)
       {
          // The -explore flag is appended only when the SCM version string sorts at or after the
          // given marker by ordinal comparison, so this relies on version strings that sort
@@ -463,8 +463,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             l_command += ">\"" + tempfile + "\"";
 
 
-         c = new AdlDosCommand(l_command, ADELEWSViewUI_nls.CheckWorkspaceStructure);
-         CatToolServices.Instance.ExecuteDosCommand(c);
+         scmCmd = new AdlDosCommand(l_command, ADELEWSViewUI_nls.CheckWorkspaceStructure);
+         CatToolServices.Instance.ExecuteDosCommand(scmCmd);
 
       }
       /// <summary>
@@ -535,7 +535,6 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                         l_array = l_line.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
                         if (l_array.Length > 3)
                         {
-                           string l_version = l_array[3];
                            l_impacted.Add(new ChangeSetElement { Path = l_path, Status = l_array[3] });
                         }
                      }
@@ -623,10 +622,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                string l_line = readWorkStruct.ReadLine();
                if (l_line == null || !l_line.StartsWith("_SOFT_OBJ;", StringComparison.Ordinal))
                   continue;
-               string[] array = l_line.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
-               if (array.Length <= 2) continue;
+               string[] l_array = l_line.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+               if (l_array.Length <= 2) continue;
 
-               string l_path = array[1].Replace('/', Path.DirectorySeparatorChar);
+               string l_path = l_array[1].Replace('/', Path.DirectorySeparatorChar);
 
                // skip second header line
                readWorkStruct.ReadLine();
@@ -643,11 +642,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                // a _SOFT_OBJ; line in that position is lost for this pass.
                if (l_line == null || !l_line.StartsWith("____CREATED", StringComparison.Ordinal))
                   continue;
-               array = l_line.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+               l_array = l_line.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
                // At least 5 non-empty fields are needed: the fourth is the version, kept as
                // Status, and the fifth is the Date.
-               if (array.Length > 4)
-                  l_results.Add(new ChangeSetElement { Path = l_path, Date = array[4], Status = array[3] });
+               if (l_array.Length > 4)
+                  l_results.Add(new ChangeSetElement { Path = l_path, Date = l_array[4], Status = l_array[3] });
             }
          }
          return l_results;
@@ -918,7 +917,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       /// </summary>
       public static List<string> AdlListCsToPromote()
       {
-         System.Collections.Generic.List<string> l_changeSetNames = new System.Collections.Generic.List<string>();
+         List<string> l_changeSetNames = new List<string>();
 
          string l_tempfile = Path.GetTempFileName();
          string l_command = "adl_promote -simul -ds_cs -program -sep ; -no_check_caa_rules";
@@ -1154,18 +1153,18 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       /// <param name="changeSet">changeSet to compare with current</param>
       public static void AdlLocalDiff(string filePath, string changeSet)
       {
-         string l_tempDiff = Settings.Default.comparisonTool;
+         string l_comparisonTool = Settings.Default.comparisonTool;
          string l_diff = CatToolServices.Instance.GetEnvValue("ADL_DIFF_TOOL");
          // When the configured comparison tool is neither ADL_DIFF_TOOL nor, after an earlier call,
          // its file name there, the tool's directory is appended to PATH and ADL_DIFF_TOOL is set
          // to its file name. The previous state returned by OverWriteEnvironment is kept in
          // afterChangeDictionary. This throws if comparisonTool is null.
-         if (!l_tempDiff.Equals(l_diff) && !Path.GetFileName(l_tempDiff).Equals(l_diff))
+         if (!l_comparisonTool.Equals(l_diff) && !Path.GetFileName(l_comparisonTool).Equals(l_diff))
          {
             //Adding temporary the comparison tool to the environment. It will be removed at the close of SCMTools
             string l_env = CatToolServices.Instance.BuildEnv;
-            string l_dirName = Path.GetDirectoryName(l_tempDiff);
-            string l_file = Path.GetFileName(l_tempDiff);
+            string l_dirName = Path.GetDirectoryName(l_comparisonTool);
+            string l_file = Path.GetFileName(l_comparisonTool);
             string l_path = CatToolServices.Instance.GetEnvValue("PATH");
             l_env = l_env + "PATH=" + l_path + ";" + l_dirName + Environment.NewLine;
             l_env = l_env + "ADL_DIFF_TOOL=" + l_file + Environment.NewLine;

@@ -125,10 +125,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       CatwsViewTools.CurActionDlg.MacroAction = ADELEWSViewUI_nls.InitializingVisualization;
       CatwsViewTools.CurActionDlg.Show();
 
-      AdlWorkSpace fileunique = new AdlWorkSpace(path, wsName);
+      AdlWorkSpace adlWorkspace = new AdlWorkSpace(path, wsName);
 
       // Initialisation du panneau de propriete
-      fileunique.RefreshPropertyPane();
+      adlWorkspace.RefreshPropertyPane();
 
       // Avancement
       CatInfoDlgManager.UpdateStatusBar(ADELEWSViewUI_nls.BuildingTree);
@@ -136,11 +136,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
       // recuperation du workspace  
       CatwsViewTreeNode root;
-      fileunique.GetTreeNode(2, out root);
+      adlWorkspace.GetTreeNode(2, out root);
 
       // Tree Refresh after change notification      
-      CatRefreshTreeEventArgs tmprte = new CatRefreshTreeEventArgs(CATCommands.CmdUpdateTree, root, WorkspaceTree);
-      CatEventManager.Instance().SendRequestEvent(tmprte);
+      CatEventManager.Instance().SendRequestEvent(new CatRefreshTreeEventArgs(CATCommands.CmdUpdateTree, root, WorkspaceTree));
 
       CatInfoDlgManager.ClearStatusBar();
       CatwsViewTools.CurActionDlg.NoShow();
@@ -169,14 +168,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       subKey = hklm.OpenSubKey(@"SOFTWARE\Thingamahoochie\WinMerge");
       if (subKey != null)
       {
-        string exec = subKey.GetValue("Executable").ToString();
-        return exec;
+        return subKey.GetValue("Executable").ToString();
       }
       subKey = hklm.OpenSubKey(@"SOFTWARE\KDiff3\diff-ext");
       if (subKey != null)
       {
-        string exec = subKey.GetValue("diffcommand").ToString();
-        return exec;
+        return subKey.GetValue("diffcommand").ToString();
       }
 
       MessageBox.Show(ADELEWSViewUI_nls.Compare_tool_not_found_Please_go_to_ToolsOption3DSPackage_TabPage_to_value_it, ADELEWSViewUI_nls.Error, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -184,10 +181,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     }
 
     [SuppressMessage("Microsoft.Usage", "CA2202:Do not dispose objects multiple times")]
-    static private void ReadProgramResult(string tempfile, TreeNode tn0, int depth)
+    static private void ReadProgramResult(string tempfile, TreeNode parentNode, int depth)
     {
       string AdlWsName = CatToolServices.Instance.GetEnvValue("ADL_WS") + "_";
-      bool local = tn0.Name.Contains(AdlWsName);
+      bool local = parentNode.Name.Contains(AdlWsName);
       int count = 0;
       int countContent = 0;
       int countContentDel = 0;
@@ -203,10 +200,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           if (elements.Length <= 2)
             continue;
           string path = elements[1].Replace('/', Path.DirectorySeparatorChar);
-          ScmInfoNode obji = new ScmInfoNode(path);
+          ScmInfoNode itemNode = new ScmInfoNode(path);
 
           if (!local)
-            obji.NodeFont = new Font(AdlAdeleServices.Instance.ScmTreeView.Font, FontStyle.Italic);
+            itemNode.NodeFont = new Font(AdlAdeleServices.Instance.ScmTreeView.Font, FontStyle.Italic);
 
           CoNodeCtxMenus menuField = 0;
 
@@ -215,7 +212,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             sr.ReadLine();    // skip mid[3] line
           line = sr.ReadLine(); // line 1 or mid[3] if depth > 1
 
-          System.Diagnostics.Debug.Write("0");
+          Debug.Write("0");
 
           if (line != null && line.StartsWith("____CREATED", StringComparison.Ordinal))
           {
@@ -228,36 +225,36 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
               if (action.StartsWith("adl_mk", StringComparison.Ordinal))
               {
-                obji.Text += " [" + date + "] ";
-                obji.ImageIndex = 13;
-                obji.SelectedImageIndex = 13;
+                itemNode.Text += " [" + date + "] ";
+                itemNode.ImageIndex = 13;
+                itemNode.SelectedImageIndex = 13;
                 menuField = CoNodeCtxMenus.AdlCheckout | CoNodeCtxMenus.EndOfLine;
-                tn0.Nodes.Insert(count, obji);
+                parentNode.Nodes.Insert(count, itemNode);
                 count++;
               }
               else if (action.StartsWith("adl_rm", StringComparison.Ordinal))
               {
-                obji.Text += " [" + date + "] ";
-                obji.ImageIndex = 14;
-                obji.SelectedImageIndex = 14;
+                itemNode.Text += " [" + date + "] ";
+                itemNode.ImageIndex = 14;
+                itemNode.SelectedImageIndex = 14;
                 menuField = CoNodeCtxMenus.UnRm;
-                tn0.Nodes.Insert(count + countContentDel, obji);
+                parentNode.Nodes.Insert(count + countContentDel, itemNode);
                 countContentDel++;
               }
               else
               {
-                obji.Text += " [" + date + "] ";
-                obji.ImageIndex = 12;
-                obji.SelectedImageIndex = 12;
+                itemNode.Text += " [" + date + "] ";
+                itemNode.ImageIndex = 12;
+                itemNode.SelectedImageIndex = 12;
                 menuField = CoNodeCtxMenus.AdlCheckout | CoNodeCtxMenus.EndOfLine | CoNodeCtxMenus.Compare | CoNodeCtxMenus.AdlForget;
                 if (depth == 1)
                   menuField |= CoNodeCtxMenus.AdlLocalDiff;
                 countContent++;
-                tn0.Nodes.Add(obji);
+                parentNode.Nodes.Add(itemNode);
               }
             }
           }
-          obji.MenuField = menuField;
+          itemNode.MenuField = menuField;
         }
       }
     }
@@ -287,26 +284,26 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           string path = items[4].Replace('/', Path.DirectorySeparatorChar);
           int imageIndex = 19;
           CoNodeCtxMenus menuField;
-          ScmInfoNode obji = new ScmInfoNode(path);
+          ScmInfoNode itemNode = new ScmInfoNode(path);
 
           if (items[6] == "OFFICIAL")
           {
-            obji.Text += " " + ADELEWSViewUI_nls.Public;
+            itemNode.Text += " " + ADELEWSViewUI_nls.Public;
             menuField = CoNodeCtxMenus.AdlUnCheckout | CoNodeCtxMenus.AdlCi | CoNodeCtxMenus.EndOfLine
               | CoNodeCtxMenus.Compare | CoNodeCtxMenus.AdlForget | CoNodeCtxMenus.QuickReview | CoNodeCtxMenus.FullReview;
           }
           else
           {
-            obji.Text += " " + ADELEWSViewUI_nls.Private;
+            itemNode.Text += " " + ADELEWSViewUI_nls.Private;
             imageIndex = 4;
             menuField = CoNodeCtxMenus.AdlCheckout | CoNodeCtxMenus.AdlRemovePriv | CoNodeCtxMenus.Compare
               | CoNodeCtxMenus.AdlForget;
           }
-          obji.ImageIndex = imageIndex;
-          obji.SelectedImageIndex = imageIndex;
-          obji.MenuField = menuField;
+          itemNode.ImageIndex = imageIndex;
+          itemNode.SelectedImageIndex = imageIndex;
+          itemNode.MenuField = menuField;
 
-          col.Add(obji);
+          col.Add(itemNode);
         }
       }
 
@@ -317,9 +314,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
     static public void AdlLocalDiff(string filePath, string changeSet)
     {
-      const string oldEnv = "ADL_DIFF_TOOL";
+      const string diffToolEnvVar = "ADL_DIFF_TOOL";
       string adlDiffTool = Settings.Default.comparisonTool;
-      string currentTool = CatToolServices.Instance.GetEnvValue(oldEnv);
+      string currentTool = CatToolServices.Instance.GetEnvValue(diffToolEnvVar);
 
       if (!adlDiffTool.Equals(currentTool) && !Path.GetFileName(adlDiffTool).Equals(currentTool))
       {
@@ -329,7 +326,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         string environment = CatToolServices.Instance.GetEnvValue("PATH");
 
         itemEnv += "PATH=" + environment + ";" + directory + Environment.NewLine;
-        itemEnv += oldEnv + "=" + (execname) + Environment.NewLine;
+        itemEnv += diffToolEnvVar + "=" + (execname) + Environment.NewLine;
 
         CatToolServices.Instance.afterChangeDictionary = CatToolServices.Instance.OverWriteEnvironment(itemEnv);
       }
@@ -367,17 +364,17 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
       Settings.Default.comparisonTool = comparisonTool;
       Settings.Default.Save();
-      string dialogString;
+      string toolArguments;
       string comparisonToolOption = Settings.Default.comparisonToolOptions;
 
       if (comparisonToolOption.Contains("%ORIG%") || comparisonToolOption.Contains("%MOD%"))
-        dialogString = comparisonToolOption.Replace("%ORIG%", " \"" + filename + "\"").Replace("%MOD%", " \"" + comparepath + "\"");
+        toolArguments = comparisonToolOption.Replace("%ORIG%", " \"" + filename + "\"").Replace("%MOD%", " \"" + comparepath + "\"");
       else
-        dialogString = comparisonToolOption + " \"" + filename + "\" \"" + comparepath + "\"";
+        toolArguments = comparisonToolOption + " \"" + filename + "\" \"" + comparepath + "\"";
 
-      string cmd2 = "\"" + comparisonTool + "\" " + dialogString;
+      string cmd = "\"" + comparisonTool + "\" " + toolArguments;
       
-      var scmCmd = new CatDosCommand("OTHER", cmd2, ADELEWSViewUI_nls.Compare) { EnableRestart = true };
+      var scmCmd = new CatDosCommand("OTHER", cmd, ADELEWSViewUI_nls.Compare) { EnableRestart = true };
 
       CatToolServices.Instance.ExecuteDosCommand(scmCmd);
     }
@@ -391,8 +388,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         throw new DirectoryNotFoundException(dir);
       if (string.IsNullOrEmpty(resp))
         resp = Environment.UserName;
-      string cmd3 = "adl_mk_fw \"" + dir + "\" -resp " + resp;
-      var scmCmd = new CatDosCommand("SCM", cmd3, ADELEWSViewUI_nls.DeclareAFrameworkDirectory)
+      string cmd = "adl_mk_fw \"" + dir + "\" -resp " + resp;
+      var scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.DeclareAFrameworkDirectory)
         { OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM") };
       
       int retVal = CatToolServices.Instance.ExecuteDosCommand(scmCmd);
@@ -417,8 +414,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         throw new DirectoryNotFoundException(dir);
       if (string.IsNullOrEmpty(resp))
         resp = Environment.UserName;
-      string cmd3 = "adl_mk_mod \"" + dir + "\" -resp " + resp;
-      var scmCmd = new CatDosCommand("SCM", cmd3, ADELEWSViewUI_nls.DeclareAModuleDirectory)
+      string cmd = "adl_mk_mod \"" + dir + "\" -resp " + resp;
+      var scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.DeclareAModuleDirectory)
         { OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM") };
 
       int retVal= CatToolServices.Instance.ExecuteDosCommand(scmCmd);
@@ -435,8 +432,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         throw new DirectoryNotFoundException(dir);
       if (string.IsNullOrEmpty(resp))
         resp = Environment.UserName;
-      string cmd3 = "adl_mk_data \"" + dir + "\" -resp " + resp;
-      var scmCmd = new CatDosCommand("SCM", cmd3, ADELEWSViewUI_nls.DeclareADataDirectory)
+      string cmd = "adl_mk_data \"" + dir + "\" -resp " + resp;
+      var scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.DeclareADataDirectory)
         { OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM") };
 
       int returnval = CatToolServices.Instance.ExecuteDosCommand(scmCmd);
@@ -452,8 +449,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       if (Directory.Exists(dir) == false)
         throw new DirectoryNotFoundException(dir);
 
-      string cmd3 = "adl_mk_dir \"" + dir + "\"";
-      var scmCmd = new CatDosCommand("SCM", cmd3, ADELEWSViewUI_nls.DeclareDirectory)
+      string cmd = "adl_mk_dir \"" + dir + "\"";
+      var scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.DeclareDirectory)
         { OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM") };
 
       return CatToolServices.Instance.ExecuteDosCommand(scmCmd);
@@ -464,8 +461,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       if (filename == null)
         throw new ArgumentNullException("filename");
-      string cmd3 = string.Format("adl_mk_elem \"{0}\" {1}", filename, option);
-      var scmCmd = new CatDosCommand("SCM", cmd3, PresentationResources.DeclareANewElement)
+      string cmd = string.Format("adl_mk_elem \"{0}\" {1}", filename, option);
+      var scmCmd = new CatDosCommand("SCM", cmd, PresentationResources.DeclareANewElement)
       {
         OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM")
       };
@@ -481,8 +478,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       if (filename == null)
         throw new ArgumentNullException("filename");
 
-      string cmd3 = "adl_co " + filename + " " + cOoption;
-      var scmCmd = new CatDosCommand("SCM", cmd3, PresentationResources.SetAcquisition)
+      string cmd = "adl_co " + filename + " " + cOoption;
+      var scmCmd = new CatDosCommand("SCM", cmd, PresentationResources.SetAcquisition)
       {
         WorkingPath = CatToolServices.Instance.CurrentWorkspacePath
       };
@@ -496,8 +493,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       if (filename == null)
         throw new ArgumentNullException("filename");
-      string cmd3 = "adl_unco " + filename;
-      var scmCmd = new CatDosCommand("SCM", cmd3, ADELEWSViewUI_nls.RemoveAcquisition)
+      string cmd = "adl_unco " + filename;
+      var scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.RemoveAcquisition)
       {
         WorkingPath = CatToolServices.Instance.CurrentWorkspacePath
       };
@@ -511,8 +508,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       if (filename == null)
         throw new ArgumentNullException("filename");
-      string cmd3 = "adl_mk_priv  " + filename + " " + cOoption;
-      var scmCmd = new CatDosCommand("SCM", cmd3, PresentationResources.SetPrivateAcquisition)
+      string cmd = "adl_mk_priv  " + filename + " " + cOoption;
+      var scmCmd = new CatDosCommand("SCM", cmd, PresentationResources.SetPrivateAcquisition)
       {
         WorkingPath = CatToolServices.Instance.CurrentWorkspacePath
       };
@@ -526,8 +523,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       if (filename == null)
         throw new ArgumentNullException("filename");
-      string cmd3 = "adl_rm_priv " + filename;
-      var scmCmd = new CatDosCommand("SCM", cmd3, PresentationResources.RemovePrivateAcquisition)
+      string cmd = "adl_rm_priv " + filename;
+      var scmCmd = new CatDosCommand("SCM", cmd, PresentationResources.RemovePrivateAcquisition)
       {
         WorkingPath = CatToolServices.Instance.CurrentWorkspacePath
       };
@@ -544,8 +541,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         throw new ArgumentNullException("filename");
       if (File.Exists(filename) == false)
         throw new FileNotFoundException(filename);
-      string cmd3 = "adl_rm \"" + Path.GetFileName(filename) + "\"";
-      var scmCmd = new CatDosCommand("SCM", cmd3, PresentationResources.RemoveElement)
+      string cmd = "adl_rm \"" + Path.GetFileName(filename) + "\"";
+      var scmCmd = new CatDosCommand("SCM", cmd, PresentationResources.RemoveElement)
       {
         WorkingPath = Path.GetDirectoryName(filename)
       };
@@ -559,8 +556,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       if (filename == null)
         throw new ArgumentNullException("filename");
-      string cmd3 = "adl_unrm \"" + filename + "\"";
-      var scmCmd = new CatDosCommand("SCM", cmd3, PresentationResources.ForgetLocalChanges);
+      string cmd = "adl_unrm \"" + filename + "\"";
+      var scmCmd = new CatDosCommand("SCM", cmd, PresentationResources.ForgetLocalChanges);
 
       int returnval = CatToolServices.Instance.ExecuteDosCommand(scmCmd);
 
@@ -572,8 +569,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       if (fileName == null)
         throw new ArgumentNullException("fileName");
-      string cmd2 = "adl_ci " + fileName + " " + ciOption;
-      var scmCmd = new CatDosCommand("SCM", cmd2, ADELEWSViewUI_nls.CheckInFile)
+      string cmd = "adl_ci " + fileName + " " + ciOption;
+      var scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.CheckInFile)
       {
         WorkingPath = CatToolServices.Instance.CurrentWorkspacePath
       };
@@ -591,8 +588,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       if (filename2 == null)
         throw new ArgumentNullException("filename2");
 
-      string cmd3 = "adl_mv \"" + filename1 + "\" \"" + filename2 + "\"";
-      var scmCmd = new CatDosCommand("SCM", cmd3, PresentationResources.MoveElement)
+      string cmd = "adl_mv \"" + filename1 + "\" \"" + filename2 + "\"";
+      var scmCmd = new CatDosCommand("SCM", cmd, PresentationResources.MoveElement)
         { OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM") };
 
       int returnval = CatToolServices.Instance.ExecuteDosCommand(scmCmd);
@@ -612,8 +609,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       if (filename == null)
         throw new ArgumentNullException("filename");
-      string cmd3 = "adl_forget_chg " + filename + " " + cOoption;
-      var scmCmd = new CatDosCommand("SCM", cmd3, PresentationResources.ForgetLocalChanges)
+      string cmd = "adl_forget_chg " + filename + " " + cOoption;
+      var scmCmd = new CatDosCommand("SCM", cmd, PresentationResources.ForgetLocalChanges)
       {
         WorkingPath = CatToolServices.Instance.CurrentWorkspacePath
       };
@@ -628,9 +625,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       if (filename == null)
         throw new ArgumentNullException("filename");
-      string cmd3 = "adl_restore_image \"" + Path.GetFileName(filename) + "\"";
+      string cmd = "adl_restore_image \"" + Path.GetFileName(filename) + "\"";
 
-      var scmCmd = new CatDosCommand("SCM", cmd3, ADELEWSViewUI_nls.RestoreImage2)
+      var scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.RestoreImage2)
       {
         WorkingPath = Path.GetDirectoryName(filename)
       };
@@ -644,9 +641,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     [SuppressMessage("Microsoft.Design", "CA1062:Disposable fields should be disposed")]
     static public void AdlListCheckOut(string tempfile, out CatDosCommand scmCmd)
     {
-      string cmd3 = "adl_ls_co -program -sep ; -out \"" + tempfile + "\"";
+      string cmd = "adl_ls_co -program -sep ; -out \"" + tempfile + "\"";
       
-      scmCmd = new CatDosCommand("SCM", cmd3, ADELEWSViewUI_nls.ListAllAcquisitions) { EnableRestart = true };
+      scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.ListAllAcquisitions) { EnableRestart = true };
 
       CatToolServices.Instance.ExecuteDosCommand(scmCmd);
     }
@@ -654,14 +651,14 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     [SuppressMessage("Microsoft.Performance", "CA1822:MarkMembersAsStatic")]
     static public void AdlCheck(string tempfile, out CatDosCommand scmCmd)
     {
-      string cmd3 = "adl_chk ";
+      string cmd = "adl_chk ";
 
       if (string.Compare(CatToolServices.ScmVersion, "scmv6170_1@2009/09/20", StringComparison.Ordinal) >= 0)
-        cmd3 += "-explore";
+        cmd += "-explore";
 
-      cmd3 += ">\"" + tempfile + "\"";
+      cmd += ">\"" + tempfile + "\"";
 
-      scmCmd = new CatDosCommand("SCM", cmd3, ADELEWSViewUI_nls.CheckWorkspaceStructure)
+      scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.CheckWorkspaceStructure)
                {
                  Category = "ADL",
                  EnableRestart = true
@@ -675,22 +672,22 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       var analytics = Package.GetGlobalService(typeof(IAnalyticsService)) as IAnalyticsService;
 
-      string cmd3 = "adl_promote ";   // static to be safe
+      string cmd = "adl_promote ";   // static to be safe
       if (simul == true)
-        cmd3 = cmd3 + " -simul -program -sep ; -no_check_caa_rules -out \"" + tempfile + "\" ";
+        cmd = cmd + " -simul -program -sep ; -no_check_caa_rules -out \"" + tempfile + "\" ";
       else
       {
         if (workitems.Length > 0)
         {
-          cmd3 = cmd3 + " -cr " + workitems;
+          cmd = cmd + " -cr " + workitems;
         }
       }
       if (tree.Length > 0)
-        cmd3 = cmd3 + " -tree " + tree;
+        cmd = cmd + " -tree " + tree;
       if (simul == false)
-        cmd3 = cmd3 + " -ds_cs ";
+        cmd = cmd + " -ds_cs ";
       
-      var scmCmd = new CatDosCommand("SCM", cmd3, ADELEWSViewUI_nls.PromoteModifications)
+      var scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.PromoteModifications)
                    {
                      OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM"),
                      EnableRestart = true 
@@ -706,10 +703,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     static public string AdlListFrameworks(string options)
     {
       string tempfile = Path.GetTempFileName();
-      string cmd3 = "adl_ls_fw " + options;
-      cmd3 = cmd3 + " -program -sep ; -out \"" + tempfile + "\"";
+      string cmd = "adl_ls_fw " + options;
+      cmd = cmd + " -program -sep ; -out \"" + tempfile + "\"";
 
-      CatDosCommand scmCmd = new CatDosCommand("SCM", cmd3, ADELEWSViewUI_nls.GetFrameworkStatus);
+      CatDosCommand scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.GetFrameworkStatus);
       CatwsViewTools.CurActionDlg.MacroAction = ADELEWSViewUI_nls.LookingForComponents;
       CatwsViewTools.CurActionDlg.Show();
 
@@ -739,23 +736,23 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         string tempfile = CatToolServices.GetTempFile("Sync1");
         string tempfile2 = CatToolServices.GetTempFile("Sync2");
 
-        string cmd3 = "adl_sync ";
+        string cmd = "adl_sync ";
 
         if ((AdlAdeleServices.Instance.WsProps & AdlWorkSpace.WsProperties.WsNosync) == AdlWorkSpace.WsProperties.WsNosync)
-          cmd3 = "adl_sync_is";
+          cmd = "adl_sync_is";
         else
         {
           if (simulate == true)
-            cmd3 = cmd3 + " -simul -program -sep ; ";
+            cmd = cmd + " -simul -program -sep ; ";
 
-          cmd3 = cmd3 + " -out \"" + tempfile + "\"";
+          cmd = cmd + " -out \"" + tempfile + "\"";
 
           if (keepCo == true && simulate == false)
-            cmd3 += " -wr";
-          cmd3 = cmd3 + " -no_manual_merge -merge_info \"" + tempfile2 + "\"";
+            cmd += " -wr";
+          cmd = cmd + " -no_manual_merge -merge_info \"" + tempfile2 + "\"";
         }
 
-        var scmCmd = new CatDosCommand("SCM", cmd3, PresentationResources.SynchronizeWorkspace)
+        var scmCmd = new CatDosCommand("SCM", cmd, PresentationResources.SynchronizeWorkspace)
                           {
                             OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM"),
                             Category = "ADL",
@@ -793,7 +790,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                   if (elements.Length <= 2)
                     continue;
                   var path = elements[1].Replace('/', Path.DirectorySeparatorChar);
-                  var obj = new ScmInfoNode(path);
+                  var itemNode = new ScmInfoNode(path);
                   sr.ReadLine();  // skip second line of the element
                   line = sr.ReadLine();
                   if (line != null && line.StartsWith("____CREATED", StringComparison.Ordinal))
@@ -805,27 +802,27 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                       actionDisp = mid[3];
                       if (actionDisp.StartsWith("adl_mk", StringComparison.Ordinal))
                       {
-                        obj.Text += ADELEWSViewUI_nls._New;
-                        obj.ImageIndex = 13;
-                        obj.SelectedImageIndex = 13;
+                        itemNode.Text += ADELEWSViewUI_nls._New;
+                        itemNode.ImageIndex = 13;
+                        itemNode.SelectedImageIndex = 13;
                       }
                       else if (actionDisp.StartsWith("adl_rm", StringComparison.Ordinal))
                       {
-                        obj.Text += ADELEWSViewUI_nls._Deleted;
-                        obj.ImageIndex = 14;
-                        obj.SelectedImageIndex = 14;
+                        itemNode.Text += ADELEWSViewUI_nls._Deleted;
+                        itemNode.ImageIndex = 14;
+                        itemNode.SelectedImageIndex = 14;
                       }
                       else
                       {
-                        obj.Text += ADELEWSViewUI_nls._Modified;
-                        obj.ImageIndex = 12;
-                        obj.SelectedImageIndex = 12;
-                        obj.MenuField = CoNodeCtxMenus.EndOfLine | CoNodeCtxMenus.Compare;
+                        itemNode.Text += ADELEWSViewUI_nls._Modified;
+                        itemNode.ImageIndex = 12;
+                        itemNode.SelectedImageIndex = 12;
+                        itemNode.MenuField = CoNodeCtxMenus.EndOfLine | CoNodeCtxMenus.Compare;
                       }
                     }
                   }
 
-                  onode.Nodes.Add(obj);
+                  onode.Nodes.Add(itemNode);
                 }
                 else if (line != null && line.StartsWith("_MERGE_TO_SOLVE;", StringComparison.Ordinal))
                 {
@@ -833,12 +830,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                   if (mid.Length <= 2)
                     continue;
                   var path = mid[1].Replace('/', Path.DirectorySeparatorChar);
-                  var obj = new ScmInfoNode(path);
-                  obj.Text = obj.RelativePath + ADELEWSViewUI_nls._to_Merge;
-                  obj.ImageIndex = 3;
-                  obj.SelectedImageIndex = 3;
-                  obj.MenuField = CoNodeCtxMenus.Compare;
-                  onode.Nodes.Insert(0, obj);
+                  var itemNode = new ScmInfoNode(path);
+                  itemNode.Text = itemNode.RelativePath + ADELEWSViewUI_nls._to_Merge;
+                  itemNode.ImageIndex = 3;
+                  itemNode.SelectedImageIndex = 3;
+                  itemNode.MenuField = CoNodeCtxMenus.Compare;
+                  onode.Nodes.Insert(0, itemNode);
                   merges++;
                 }
               }
@@ -969,9 +966,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       {
 
         string tempfile = Path.GetTempFileName();
-        string cmd3 = "adl_ls_cs -program -sep ; -all ";
-        cmd3 = cmd3 + " -out \"" + tempfile + "\"";
-        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd3, "Change set");
+        string cmd = "adl_ls_cs -program -sep ; -all ";
+        cmd = cmd + " -out \"" + tempfile + "\"";
+        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd, "Change set");
         scmCmd.OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM");
         scmCmd.Category = "ADL";
         CatToolServices.Instance.ExecuteDosCommand(scmCmd);
@@ -1033,9 +1030,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         CatLogManager.SendMail(exc, null);
       }
       var nodes = AdlAdeleServices.Instance.ScmTreeView.Nodes[0];
-      foreach (ScmCsInfoNode csnodeI in nodes.Nodes.Cast<ScmCsInfoNode>())
+      foreach (ScmCsInfoNode csnodeI in nodes.Nodes)
                                                  {
-                                                   System.Diagnostics.Debug.Write("noeud " + csnodeI._csDescr + "\n");
+                                                   Debug.Write("noeud " + csnodeI._csDescr + "\n");
                                                    AdlDisplayCs(csnodeI);
                                                  }
 
@@ -1064,7 +1061,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
     static public bool AdlListSessionCs(int i = 0)
     {
-      if (csVisuOptions == 0)
+      if (csVisuOptions == csVisu.none)
         AdlListCheckOutUi();
       else
       {
@@ -1166,9 +1163,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         }
 
         string tempfile = Path.GetTempFileName();
-        string cmd3 = "adl_ls_cs -program -sep ; ";
-        cmd3 = cmd3 + " -out \"" + tempfile + "\"";
-        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd3, "Change set") { RegisterTrace = false };
+        string cmd = "adl_ls_cs -program -sep ; ";
+        cmd = cmd + " -out \"" + tempfile + "\"";
+        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd, "Change set") { RegisterTrace = false };
         CatToolServices.Instance.ExecuteDosCommand(scmCmd);
 
         using (StreamReader sr = new StreamReader(tempfile))
@@ -1209,7 +1206,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
         if ((csVisuOptions & csVisu.adllsco) == csVisu.adllsco)
         {
-          System.Diagnostics.Trace.WriteLine("Compute ls_co");
+          Trace.WriteLine("Compute ls_co");
           if (null == localCs)
           {
             string id;
@@ -1244,12 +1241,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
     private static void ShowClosedCs(TreeNode rootNode, string AdlWsName, bool local)
     {
-      System.Diagnostics.Trace.WriteLine("Compute promote -simul");
+      Trace.WriteLine("Compute promote -simul");
 
       string tempfile = Path.GetTempFileName();
-      string cmd3 = "adl_promote -simul -ds_cs -program -sep ; -no_check_caa_rules";
-      cmd3 = cmd3 + " -out \"" + tempfile + "\"";
-      CatDosCommand scmCmd = new CatDosCommand("SCM", cmd3, "Compute closed Change set");
+      string cmd = "adl_promote -simul -ds_cs -program -sep ; -no_check_caa_rules";
+      cmd = cmd + " -out \"" + tempfile + "\"";
+      CatDosCommand scmCmd = new CatDosCommand("SCM", cmd, "Compute closed Change set");
       scmCmd.OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM");
       scmCmd.Category = "ADL";
       CatToolServices.Instance.ExecuteDosCommand(scmCmd);
@@ -1270,12 +1267,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           string csname = data[1];
 
           if (local && !csname.StartsWith(AdlWsName)) continue;
-          var state2 = data[5];
-          state2 = state2.Replace("\\0", ""); // Sometimes the name of the CS is published badly => correct it!
+          var description = data[5];
+          description = description.Replace("\\0", ""); // Sometimes the name of the CS is published badly => correct it!
 
           string current = "FALSE";
 
-          ScmCsInfoNode csnode = new ScmCsInfoNode(csname, state, state2, current);
+          ScmCsInfoNode csnode = new ScmCsInfoNode(csname, state, description, current);
           if (!csname.StartsWith(AdlWsName))
           {
             csnode.NodeFont = new Font(AdlAdeleServices.Instance.ScmTreeView.Font, FontStyle.Strikeout);
@@ -1321,9 +1318,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     {
       List<string> results = new List<string>(); 
       string tempfile = Path.GetTempFileName();
-      string cmd3 = "adl_promote -simul -ds_cs -program -sep ; -no_check_caa_rules";
-      cmd3 = cmd3 + " -out \"" + tempfile + "\"";
-      CatDosCommand scmCmd = new CatDosCommand("SCM", cmd3, "Change set");
+      string cmd = "adl_promote -simul -ds_cs -program -sep ; -no_check_caa_rules";
+      cmd = cmd + " -out \"" + tempfile + "\"";
+      CatDosCommand scmCmd = new CatDosCommand("SCM", cmd, "Change set");
       scmCmd.OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM");
       scmCmd.Category = "ADL";
       CatToolServices.Instance.ExecuteDosCommand(scmCmd);
@@ -1353,8 +1350,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       changeSetName = null;
       try
       {
-        string cmd3 = "adl_mk_cs -desc \"<no description>\"";
-        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd3, "Change set");
+        string cmd = "adl_mk_cs -desc \"<no description>\"";
+        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd, "Change set");
         scmCmd.OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM");
         scmCmd.Category = "ADL";
         CatToolServices.Instance.ExecuteDosCommand(scmCmd);
@@ -1400,11 +1397,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         return false; // invalid argument
       try
       {
-        string cmd3 = "adl_set_cs ";
-        cmd3 += changeset;
-        cmd3 += " -desc ";
-        cmd3 = cmd3 + "\"" + description.Replace('"', ' ') + "\""; 
-        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd3, "change set");
+        string cmd = "adl_set_cs ";
+        cmd += changeset;
+        cmd += " -desc ";
+        cmd = cmd + "\"" + description.Replace('"', ' ') + "\""; 
+        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd, "change set");
         scmCmd.OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM");
         scmCmd.Category = "ADL";
         CatToolServices.Instance.ExecuteDosCommand(scmCmd);
@@ -1423,10 +1420,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         return false; // invalid argument
       try
       {
-        string cmd3 = "adl_close_cs ";
-        cmd3 += changeset;
-        cmd3 += " -force ";
-        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd3, "change set");
+        string cmd = "adl_close_cs ";
+        cmd += changeset;
+        cmd += " -force ";
+        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd, "change set");
         scmCmd.OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM");
         scmCmd.Category = "ADL";
         CatToolServices.Instance.ExecuteDosCommand(scmCmd);
@@ -1445,16 +1442,16 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       if ( null == changeSetNode)
         return false; // invalid argument
       changeSetNode.Nodes.Clear();
-      System.Diagnostics.Debug.Write("scan " + changeSetNode._csDescr);
+      Debug.Write("scan " + changeSetNode._csDescr);
       try
       {
         string tempfile = Path.GetTempFileName();
-        string cmd3 = "adl_ds_cs ";
-        cmd3 += changeSetNode._csId;
-        cmd3 += " -program -sep ; ";
-        cmd3 = cmd3 + " -out \"" + tempfile + "\"";
+        string cmd = "adl_ds_cs ";
+        cmd += changeSetNode._csId;
+        cmd += " -program -sep ; ";
+        cmd = cmd + " -out \"" + tempfile + "\"";
 
-        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd3, "Change set");
+        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd, "Change set");
         CatToolServices.Instance.ExecuteDosCommand(scmCmd);
 
         ReadProgramResult(tempfile, changeSetNode, 1);
@@ -1474,10 +1471,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         return false; // invalid argument
       try
       {
-        string cmd3 = "adl_ch_cs ";
-        cmd3 += changeset;
-        cmd3 += " -force";
-        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd3, "change set");
+        string cmd = "adl_ch_cs ";
+        cmd += changeset;
+        cmd += " -force";
+        CatDosCommand scmCmd = new CatDosCommand("SCM", cmd, "change set");
         scmCmd.Category = "ADL";
         CatToolServices.Instance.ExecuteDosCommand(scmCmd);
         AdlAdeleServices.Instance.ScmWindow.Activate();
@@ -1621,12 +1618,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       try
       {
         Cursor.Current = Cursors.WaitCursor;
-        int i = AdlCheckOut(fileName, checkoutOption);
+        int returnCode = AdlCheckOut(fileName, checkoutOption);
         CatwsViewTools.CurActionDlg.NoShow();
         Cursor.Current = Cursors.Default;
-        if (i == 0)
+        if (returnCode == 0)
         {
-          ScmEventManager.Instance().SendAfterEvent(new ScmActionEventArgs("", AdlCommands.AdlCheckout, fileName, i));
+          ScmEventManager.Instance().SendAfterEvent(new ScmActionEventArgs("", AdlCommands.AdlCheckout, fileName, returnCode));
           CatInfoDlgManager.UpdateStatusBar(ADELEWSViewUI_nls.FileCheckedOut);
           return;
         }
@@ -1894,29 +1891,29 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             string path = data[4].Replace('/', Path.DirectorySeparatorChar);
             imageIndex = 19;
             CoNodeCtxMenus menuField;
-            var obj = new ScmInfoNode(path);
+            var itemNode = new ScmInfoNode(path);
 
             if (data[6] == "OFFICIAL")
             {
-              obj.Text += " " + ADELEWSViewUI_nls.Public;
+              itemNode.Text += " " + ADELEWSViewUI_nls.Public;
               menuField = CoNodeCtxMenus.AdlUnCheckout | CoNodeCtxMenus.AdlCi | CoNodeCtxMenus.EndOfLine
                 | CoNodeCtxMenus.Compare | CoNodeCtxMenus.AdlForget | CoNodeCtxMenus.QuickReview | CoNodeCtxMenus.FullReview;
-              onode.Nodes.Add(obj);
+              onode.Nodes.Add(itemNode);
               ++publicCO;
             }
             else
             {
-              obj.Text += " " + ADELEWSViewUI_nls.Private;
+              itemNode.Text += " " + ADELEWSViewUI_nls.Private;
               imageIndex = 4;
               menuField = CoNodeCtxMenus.AdlCheckout | CoNodeCtxMenus.AdlRemovePriv | CoNodeCtxMenus.Compare
                 | CoNodeCtxMenus.AdlForget;
-              onode.Nodes.Insert(privateCO, obj);
+              onode.Nodes.Insert(privateCO, itemNode);
               ++privateCO;
             }
 
-            obj.ImageIndex = imageIndex;
-            obj.SelectedImageIndex = imageIndex;
-            obj.MenuField = menuField;
+            itemNode.ImageIndex = imageIndex;
+            itemNode.SelectedImageIndex = imageIndex;
+            itemNode.MenuField = menuField;
           }
         }
 
@@ -1991,20 +1988,20 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             scmCmd.Trace.Append(line);
 
             int fatherIndex;
-            TreeNode obji;
-            AdlCheckDosCmd.ReadCheckLine(line, out obji, out fatherIndex, out isError);
+            TreeNode itemNode;
+            AdlCheckDosCmd.ReadCheckLine(line, out itemNode, out fatherIndex, out isError);
             if (isError) errorCount++;
 
-            if (fatherIndex < 0 || obji == null)
+            if (fatherIndex < 0 || itemNode == null)
               continue;
 
             var node = onode.Nodes[fatherIndex];
             node.NodeFont = new Font(tv.Font, FontStyle.Regular);
             node.Expand();
             if (isError)
-              node.Nodes.Insert(0, obji);
+              node.Nodes.Insert(0, itemNode);
             else
-              node.Nodes.Add(obji);
+              node.Nodes.Add(itemNode);
             if (node.ImageIndex <= 6)
               continue;
             node.ImageIndex -= 6;
@@ -2040,10 +2037,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           // updtate the filter notification for imports
           if (ScmHelperFilter.Instance.IsActive(identifier))
           {
-            var elmt = onodeChild.Nodes.Count;
-            var elmt2 = elmt + ScmHelperFilter.Instance.GetFilteredElementCount(identifier);
-            if (elmt != elmt2)
-              onodeChild.Text += string.Format(" ({0}/{1})", elmt, elmt2);
+            var shownCount = onodeChild.Nodes.Count;
+            var totalCount = shownCount + ScmHelperFilter.Instance.GetFilteredElementCount(identifier);
+            if (shownCount != totalCount)
+              onodeChild.Text += string.Format(" ({0}/{1})", shownCount, totalCount);
           }
         }
 
@@ -2084,17 +2081,16 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
     public int PromoteUi(string workItems)
     {
-      string tempfile = null;
       try
       {
         // first retrieve the trees of the workspace
         var node = WorkspaceNode as CatwsViewTreeNode;
         if (node == null)
           return -1;
-        var file = node.AssocObject as AdlWorkSpace;
-        if (file == null)
+        var adlWorkspace = node.AssocObject as AdlWorkSpace;
+        if (adlWorkspace == null)
           return -1;
-        var tree = file.AssocTree;
+        var tree = adlWorkspace.AssocTree;
         int retval = -1;
         bool simulate;
         using (var dialog = new AdlPromoteDlg(tree, workItems))
@@ -2104,7 +2100,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             Cursor.Current = Cursors.WaitCursor;
             dialog.GetChoices(out workItems, out tree, out simulate);
 
-            retval = AdlPromoteUi(Convert.ToBoolean(simulate), workItems, tree) ? 0 : -1;
+            retval = AdlPromoteUi(simulate, workItems, tree) ? 0 : -1;
             dialog.OnAfterOK(retval);
           }
           else
@@ -2125,13 +2121,13 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       // ask for the source workspace
       // =============================
 
-      var wsMesg = fromWs;
+      var sourceWsName = fromWs;
       if (string.IsNullOrEmpty(fromWs))
       {
         var dlg = new ImportWs1();
         if (dlg.ShowDialog() == DialogResult.Cancel)
           return;
-        wsMesg = dlg.GetWorkspaceName();
+        sourceWsName = dlg.GetWorkspaceName();
       }
 
       // is there anything to merge?
@@ -2140,7 +2136,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       CatInfoDlgManager.UpdateStatusBar("");
       CatwsViewTools.CurActionDlg.MacroAction = ADELEWSViewUI_nls.PrivateCheckingOut;
 
-      var scmCmd = new CatDosCommand("SCM", string.Format(CultureInfo.InvariantCulture, "adl_import_ws2 -from {0} -all_fw {1}", wsMesg, "-simul"), "Simul Import Workspace") { EnableRestart = false };
+      var scmCmd = new CatDosCommand("SCM", string.Format(CultureInfo.InvariantCulture, "adl_import_ws2 -from {0} -all_fw {1}", sourceWsName, "-simul"), "Simul Import Workspace") { EnableRestart = false };
       
       CatToolServices.Instance.ExecuteDosCommand(scmCmd);
 
@@ -2150,14 +2146,14 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       // asking if we should really import
       // =================================
 
-      var dlg2 = new ImportWs2(scmCmd.Trace.ToString());
-      if (dlg2.ShowDialog() == DialogResult.No)
+      var confirmDlg = new ImportWs2(scmCmd.Trace.ToString());
+      if (confirmDlg.ShowDialog() == DialogResult.No)
         return;
 
       // origninal command to import the workspace
       // =========================================
 
-      scmCmd = new CatDosCommand("SCM", string.Format(CultureInfo.InvariantCulture, "VSadl_import_ws -from {0} -all_fw {1}", wsMesg, ""), "Import Workspace") { EnableRestart = false };
+      scmCmd = new CatDosCommand("SCM", string.Format(CultureInfo.InvariantCulture, "VSadl_import_ws -from {0} -all_fw {1}", sourceWsName, ""), "Import Workspace") { EnableRestart = false };
 
       CatToolServices.Instance.ExecuteDosCommand(scmCmd);
 
@@ -2267,7 +2263,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                 searchPath = dlg.PathList;
                 if (searchPath.Count > 0)
                 {
-                  var accu = searchPath.Aggregate("", (current, cus_i) => current + (cus_i + ";"));
+                  var accu = searchPath.Aggregate("", (current, entry) => current + (entry + ";"));
                   Settings1.Default.SearchPath = accu.Substring(0, accu.Length - 1); // remove last ';'
                   Settings1.Default.Save();
                 }
@@ -2359,7 +2355,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
           tv.SuspendLayout();
           TreeNode onode = null;
-          if (!(csVisuOptions == 0))
+          if (!(csVisuOptions == csVisu.none))
           {
             onode = AdlAdeleServices.Instance.ScmTreeView.Nodes[0];  //Pending changes
             onode.Nodes.Clear();
@@ -2403,7 +2399,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
     #region IWorkspace Members
 
-    private void OnScmEventRequest2(object sender, ScmEventArgs args)
+    private void OnScmEventRequest(object sender, ScmEventArgs args)
     {
       if (args == null)
         throw new ArgumentNullException("args");
@@ -2439,12 +2435,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         case AdlCommands.OpenWorkspace:
           {
             CatEventManager.Instance().SendRequestEvent(new CatActivateEventArgs(CATCommands.CmdOpenEnv, this));
-            string wsName1 = args.WorkspaceName;
-            ScmEventManager.Instance().SendBeforeEvent(new ScmEventArgs(wsName1, args.TransactionId, AdlCommands.OpenWorkspace));
-            List<CATWSViewToolBarAdaptor> newlist2 = new List<CATWSViewToolBarAdaptor> { this };
-            int retval2 = CatGenericCommands.OpenWorkspace(newlist2, wsName1);
-            ScmEventManager.Instance().SendAfterEvent(new ScmAfterEventArgs(wsName1,
-                    args.TransactionId, AdlCommands.OpenWorkspace, retval2, false));
+            string wsName = args.WorkspaceName;
+            ScmEventManager.Instance().SendBeforeEvent(new ScmEventArgs(wsName, args.TransactionId, AdlCommands.OpenWorkspace));
+            List<CATWSViewToolBarAdaptor> newlist = new List<CATWSViewToolBarAdaptor> { this };
+            int retval = CatGenericCommands.OpenWorkspace(newlist, wsName);
+            ScmEventManager.Instance().SendAfterEvent(new ScmAfterEventArgs(wsName,
+                    args.TransactionId, AdlCommands.OpenWorkspace, retval, false));
             var mytreeview = AdlAdeleServices.Instance.ScmTreeView;
             if (mytreeview != null)
             {
@@ -2467,7 +2463,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       AdlMenus.Instance().Initialize(this);
 
       // interrupt from command ADELE_OPEN
-      ScmEventManager.Instance().RequestScmCommand += OnScmEventRequest2;
+      ScmEventManager.Instance().RequestScmCommand += OnScmEventRequest;
     }
 
     public override string ToString()
@@ -2549,8 +2545,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       var analytics = Package.GetGlobalService(typeof(IAnalyticsService)) as IAnalyticsService;
       if (WorkspaceTree != null)
         WorkspaceTree.Nodes.Clear();
-      bool retval = ClosePreviousSolution();
-      if (!retval)
+      if (!ClosePreviousSolution())
         return -1; // cant close solution
       // Format the view according to what's need to be done...
       _myPane.Visible = false;
@@ -2701,8 +2696,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       var analytics = Package.GetGlobalService(typeof(IAnalyticsService)) as IAnalyticsService;
       if (WorkspaceTree != null)
         WorkspaceTree.Nodes.Clear();
-      bool retval = ClosePreviousSolution();
-      if (!retval)
+      if (!ClosePreviousSolution())
         return -1; // cant close solution
 
       // replace the current view by the chosen one
@@ -2720,8 +2714,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       // no tree selected, hust create --all_fw to preconfigure it
       List<string> list = !string.IsNullOrEmpty(trees2Attach) ? new List<string> { trees2Attach } : _adlcreatep2.TreesToAttach;
 
-      QuavaNex.VisualStudio.CATWSInterop.CatEventManager.Instance().SendRequestEvent(
-        new QuavaNex.VisualStudio.CATWSInterop.CatEventArgs("", "", QuavaNex.VisualStudio.CATWSInterop.CATCommands.CmdDriveChanged, "ADLEngineUI"));
+      CatEventManager.Instance().SendRequestEvent(
+        new CatEventArgs("", "", CATCommands.CmdDriveChanged, "ADLEngineUI"));
 
       Cursor.Current = Cursors.WaitCursor;
       // Avancement
@@ -2733,17 +2727,17 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       // Avancement
       CatInfoDlgManager.UpdateStatusBar(ADELEWSViewUI_nls.CreatingWorkspace);
       CatwsViewTools.CurActionDlg.MacroAction = ADELEWSViewUI_nls.CreatingWorkspace;
-      string cmd2 = string.Format(CultureInfo.InvariantCulture, "adl_mk_ws {0} -parent_ws {1}", workspaceName, parentwsname);
+      string cmd = string.Format(CultureInfo.InvariantCulture, "adl_mk_ws {0} -parent_ws {1}", workspaceName, parentwsname);
       if (list == null || list.Count < 1)
-        cmd2 += " -all_trees";
+        cmd += " -all_trees";
 
       if (list != null && list.Count > 0)
-        cmd2 += string.Format(CultureInfo.InvariantCulture, " -tree {0}", list[0]);
+        cmd += string.Format(CultureInfo.InvariantCulture, " -tree {0}", list[0]);
 
-      cmd2 += string.Format(CultureInfo.InvariantCulture, " -dir \"{0}\"", wsPath);
+      cmd += string.Format(CultureInfo.InvariantCulture, " -dir \"{0}\"", wsPath);
       if (!wsPath.StartsWith(@"\\", StringComparison.Ordinal)) // UNC path
-        cmd2 += " -local_dir";
-      var scmCmd = new CatDosCommand("SCM", cmd2, ADELEWSViewUI_nls.CreateAWorkspaceDirectory) { OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM") };
+        cmd += " -local_dir";
+      var scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.CreateAWorkspaceDirectory) { OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM") };
       CatToolServices.Instance.ExecuteDosCommand(scmCmd);
 
       if (scmCmd.Errtrace.Contains("FAILED"))
@@ -2760,8 +2754,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           CatInfoDlgManager.UpdateStatusBar(ADELEWSViewUI_nls.LinkingToNewTrees);
           CatwsViewTools.CurActionDlg.MacroAction = ADELEWSViewUI_nls.LinkingToNewTrees;
         }
-        cmd2 = string.Format(CultureInfo.InvariantCulture, "adl_link_ws {0} -parent_ws {1} -tree {2}", workspaceName, _adlcreatep1.ParentWorkspaceName, list[i]);
-        scmCmd = new CatDosCommand("SCM", cmd2, ADELEWSViewUI_nls.LinkWithTrees) { OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM") };
+        cmd = string.Format(CultureInfo.InvariantCulture, "adl_link_ws {0} -parent_ws {1} -tree {2}", workspaceName, _adlcreatep1.ParentWorkspaceName, list[i]);
+        scmCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.LinkWithTrees) { OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM") };
         CatToolServices.Instance.ExecuteDosCommand(scmCmd);
       }
 
@@ -2833,7 +2827,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
         CatwsViewTools.Instance().LoadSolution(wsRoot.AssocObject);
 
-        if (QuavaNex.VisualStudio.ADELEWSViewUI.Properties.Settings1.Default != null)
+        if (Settings1.Default != null)
         {
           var wsInfo = new WsOpenInfo(workspaceName, _adlcreatep1.ToolLevel, "", "", false, _adlcreatep1.BitMode32, "");
           WsMRU.Instance.ScmWsRU.Add(wsInfo);
@@ -2919,28 +2913,28 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         if (string.IsNullOrEmpty(fullpath))
           return;
 
-        string b4File = CatToolServices.FromFullPathToRelative(fullpath);
+        string relativePath = CatToolServices.FromFullPathToRelative(fullpath);
 
         if (!buffLineLowerCase.StartsWith("adl", StringComparison.Ordinal))
           return;
-        if (b4File.EndsWith("\\obj", StringComparison.Ordinal))
+        if (relativePath.EndsWith("\\obj", StringComparison.Ordinal))
           return;
-        if (b4File.EndsWith("\\bin", StringComparison.Ordinal))
+        if (relativePath.EndsWith("\\bin", StringComparison.Ordinal))
           return;
-        if (b4File.EndsWith(@"\Thumbs.db", StringComparison.Ordinal))
+        if (relativePath.EndsWith(@"\Thumbs.db", StringComparison.Ordinal))
           return;
-        if (b4File.EndsWith(@"\Debug", StringComparison.Ordinal))	// Hidden folder with Express compiler
+        if (relativePath.EndsWith(@"\Debug", StringComparison.Ordinal))	// Hidden folder with Express compiler
           return;
-        if (b4File.EndsWith(@"\Release", StringComparison.Ordinal))	// Hidden folder with Express compiler
+        if (relativePath.EndsWith(@"\Release", StringComparison.Ordinal))	// Hidden folder with Express compiler
           return;
-        if (b4File.Contains(@"\obj\"))
+        if (relativePath.Contains(@"\obj\"))
           return;
         string dCode = (buffLineLowerCase).Substring(4, 1);
-        int code = System.Convert.ToInt16(dCode, CultureInfo.InvariantCulture);
-        var obj = new ScmInfoNode(b4File);
+        int code = Convert.ToInt16(dCode, CultureInfo.InvariantCulture);
+        var itemNode = new ScmInfoNode(relativePath);
 
         int fatherIndex = 5;
-        int conmimage = 21;
+        int imageIndex = 21;
         CoNodeCtxMenus menuField = 0;
 
         switch (code)
@@ -2953,33 +2947,33 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           case 2:     // Writable File
             fatherIndex = 1;
             isError = true;
-            conmimage = 5;
+            imageIndex = 5;
             menuField = CoNodeCtxMenus.AdlMkPriv | CoNodeCtxMenus.AdlForceco | CoNodeCtxMenus.AdlRestore
               | CoNodeCtxMenus.Compare;
             break;
           case 3:     // file is only writable for SCM
             fatherIndex = 3;
-            obj.Text += ADELEWSViewUI_nls.IsOnlyWritableForSCM;
+            itemNode.Text += ADELEWSViewUI_nls.IsOnlyWritableForSCM;
             isError = true;
-            conmimage = 5;
+            imageIndex = 5;
             menuField = CoNodeCtxMenus.AdlMkPriv | CoNodeCtxMenus.AdlForceco | CoNodeCtxMenus.AdlRestore
               | CoNodeCtxMenus.Compare;
             break;
           case 4:     // File not exists
             fatherIndex = 3;
-            obj.Text += ADELEWSViewUI_nls.IsNotHere;
+            itemNode.Text += ADELEWSViewUI_nls.IsNotHere;
             isError = true;
-            conmimage = 5;
+            imageIndex = 5;
             menuField = CoNodeCtxMenus.AdlRestore | CoNodeCtxMenus.AdlMoveTo;
             break;
           case 6:     // struct elements that corresponds to frameworks
             fatherIndex = 3;
-            obj.Text += ADELEWSViewUI_nls.IsNotAFramework;
+            itemNode.Text += ADELEWSViewUI_nls.IsNotAFramework;
             menuField = CoNodeCtxMenus.AdlMkData | CoNodeCtxMenus.Explore | CoNodeCtxMenus.FilterMsg;
             break;
           case 7:     // correspond to modules
             fatherIndex = 3;
-            obj.Text += ADELEWSViewUI_nls.IsNotAModule;
+            itemNode.Text += ADELEWSViewUI_nls.IsNotAModule;
             menuField = CoNodeCtxMenus.AdlMkData | CoNodeCtxMenus.Explore | CoNodeCtxMenus.FilterMsg;
             break;
           case 8:     // correspond to data (must contains FunctionTests)
@@ -2988,7 +2982,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           case 9:     // Miss immutable element
             fatherIndex = 2;
             isError = true;
-            conmimage = 5;
+            imageIndex = 5;
             menuField = CoNodeCtxMenus.EndOfLine;
             break;
         }
@@ -3001,7 +2995,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           {
             string pattern = "^" + Regex.Escape(filter).Replace(@"\*", ".*").Replace(@"\?", ".");
             var regex = new Regex(pattern, RegexOptions.IgnoreCase);
-            if (regex.Matches(obj.Text).Count > 0)
+            if (regex.Matches(itemNode.Text).Count > 0)
               hide = true;
           }
         }
@@ -3012,12 +3006,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           return;
         }
 
-        obj.SelectedImageIndex = conmimage;
-        obj.ImageIndex = conmimage;
+        itemNode.SelectedImageIndex = imageIndex;
+        itemNode.ImageIndex = imageIndex;
 
-        obj.MenuField = menuField;
+        itemNode.MenuField = menuField;
         index = fatherIndex;
-        onode = obj;
+        onode = itemNode;
       }
     }
   }

@@ -30,11 +30,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             index = -1;
 
 
-            string nextLine = curLine;
 
 
-            string lowerLine = nextLine.ToLowerInvariant();
-            string fileName = _ExtractPath(nextLine);
+            string lowerLine = curLine.ToLowerInvariant();
+            string fileName = _ExtractPath(curLine);
 
             if (string.IsNullOrEmpty(fileName))
                 return null;

@@ -805,7 +805,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 								  CatwsViewTools.CurActionDlg.Show();
 								  CatInfoDlgManager.UpdateStatusBar(ADELEWSViewUI_nls.AttachingFrameworks);
 		
-		  						  var sb = new System.Text.StringBuilder();
+		  						  var sb = new StringBuilder();
 									
                                   foreach (  var fwi in fwlist)
 								  {
@@ -848,7 +848,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                                     // links nothing twice.
                                     if (ws.Tree == null) continue;
                                     if (Array.IndexOf(ws.Tree.Split(';'), tree) >= 0) continue;
-									var cmd = string.Format("adl_link_ws {0} -parent_ws {1} -tree {2}", ws.Name, ws.Parent, tree);;
+									var cmd = string.Format("adl_link_ws {0} -parent_ws {1} -tree {2}", ws.Name, ws.Parent, tree);
 									var uiCmd = new CatDosCommand("SCM", cmd, ADELEWSViewUI_nls.LinkWithTrees); 			
 									uiCmd.OutputPane=CatwsViewTools.Instance().GetBuildOutputPane("SCM");
 									CatToolServices.Instance.ExecuteDosCommand(uiCmd);
@@ -865,7 +865,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 		
 								// Reuses the builder variable declared in the Framework case,
 								// since both cases share one switch scope.
-								sb = new System.Text.StringBuilder();
+								sb = new StringBuilder();
 		
 								foreach(var fow in objList)
 								{
@@ -965,7 +965,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                         var cmdCur = 0;
                         CatwsViewTools.CurActionDlg.Show();
 
-                        var sb = new System.Text.StringBuilder();
+                        var sb = new StringBuilder();
 
                         foreach (var fow in objList)
                         {

@@ -64,23 +64,23 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
          /// Hides the leaves whose relative path does not match and expands the matches up to the
          /// root; returns the total hidden beneath, and nodes without a path recurse.
          /// </summary>
-         public virtual int FilterNodes(System.Text.RegularExpressions.Regex reg)
+         public virtual int FilterNodes(Regex reg)
          {
              IsExpanded = false;
              hidden = 0;
-             foreach (var v in Children)
+             foreach (var child in Children)
              {
-                 if (!String.IsNullOrEmpty(v.RelativePath))
+                 if (!String.IsNullOrEmpty(child.RelativePath))
                  {
-                     v.IsVisible = reg.IsMatch(v.RelativePath);
-                     if (v.IsVisible) v.IsExpanded = true;
+                     child.IsVisible = reg.IsMatch(child.RelativePath);
+                     if (child.IsVisible) child.IsExpanded = true;
                      else hidden++;
                  }
                  else
                  {
                      // This sets this node visible, not the child being visited.
                      IsVisible = true;
-                     hidden += v.FilterNodes(reg);
+                     hidden += child.FilterNodes(reg);
                  }
              }
              // For example, 3 hidden nodes give " 3 H"; any hidden count also makes DisplayName
@@ -346,7 +346,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                 if (_model != null) _model.ProgressInfo = "Removing...";
                     // Only children with the private icon are removed, and Cast throws when a
                     // child is not a HelperFile.
-                    XamlScmInfoPane.Selection = Children.Cast<HelperFile>().Where(Elem => Elem.IconType == HelperFile.ICONTYPE.priv);
+                    XamlScmInfoPane.Selection = Children.Cast<HelperFile>().Where(file => file.IconType == HelperFile.ICONTYPE.priv);
                     (new AdlMenus.RemovePrivateAcqCommand()).Execute(null);
                     // After the removal the pending list is cleared and listed again so it shows
                     // what is left.

@@ -24,7 +24,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         {
             InitializeComponent();
             // Any non-zero flag set means change sets are shown.
-            if (ADLEngineUI.csVisuOptions > 0)
+            if (ADLEngineUI.csVisuOptions > ADLEngineUI.csVisu.none)
                 cbChangeSet.Checked = true;
             // All Active is the default. adlpromote then CurrentOnly override it, so CurrentOnly
             // wins when both flags are set.
@@ -44,7 +44,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             // Unchecking clears every flag, local included. Otherwise adllsco is always set, plus
             // one flag per chosen option; All Active adds none.
             if (!cbChangeSet.Checked)
-                ADLEngineUI.csVisuOptions = 0;
+                ADLEngineUI.csVisuOptions = ADLEngineUI.csVisu.none;
             else
                 {
                 ADLEngineUI.csVisuOptions = ADLEngineUI.csVisu.adllsco;

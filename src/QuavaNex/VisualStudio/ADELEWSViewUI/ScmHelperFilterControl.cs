@@ -49,8 +49,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI {
 
 		private void SetIconColor() {
 			foreach (TreeNode node in _treeView.Nodes) {
-				int tag = (int)node.Tag;
-				bool active = ScmHelperFilter.Instance.IsActive(tag);
+				int categoryIndex = (int)node.Tag;
+				bool active = ScmHelperFilter.Instance.IsActive(categoryIndex);
 				node.ImageIndex = (node.ImageIndex % NbOfIcons) + (active ? 0 : NbOfIcons);
 				node.SelectedImageIndex = node.ImageIndex;
 				foreach (TreeNode subNode in node.Nodes) {

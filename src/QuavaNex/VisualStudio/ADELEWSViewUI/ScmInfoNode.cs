@@ -205,7 +205,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                 ScmHelperFilter.Instance.Write();
                 ADLEngineUI.AdlCheckUi();
             }
-            catch(System.Exception ex)
+            catch(Exception ex)
             {
                 CatLogManager.SendMail(ex);
             }
@@ -222,10 +222,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             ScmInfoNode node = c[0] as ScmInfoNode;
             if (node == null || node.Parent == null)
                 return;
-            string ext = node.Tag.ToString();
+            string relativePath = node.Tag.ToString();
             // Turns the selected entry into a pattern of the same folder and extension, e.g.
             // "src\a\file.cpp" gives "src\a\*.cpp". The user may edit it before it is stored.
-            string filter = System.IO.Path.Combine(Path.GetDirectoryName(ext), "*" + Path.GetExtension(ext)).Replace(Path.DirectorySeparatorChar, '\\');
+            string filter = Path.Combine(Path.GetDirectoryName(relativePath), "*" + Path.GetExtension(relativePath)).Replace(Path.DirectorySeparatorChar, '\\');
 
             using (ScmHelperFilterEditionDialog dialog = new ScmHelperFilterEditionDialog(filter))
             {
@@ -284,17 +284,17 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                 string path = CatToolServices.Instance.CurrentWorkspacePath;
                 foreach (ScmInfoNode item in c)
                 {
-                    string relativePath = Path.Combine(path, item.Tag.ToString());
+                    string fullPath = Path.Combine(path, item.Tag.ToString());
                     // A file is opened through its containing folder; a directory path is used as
                     // it stands.
-                    if (File.Exists(relativePath))
-                        relativePath = Path.GetDirectoryName(relativePath);
+                    if (File.Exists(fullPath))
+                        fullPath = Path.GetDirectoryName(fullPath);
 
                     // GetDirectoryName can return null for a root path, so the null check comes
                     // before Directory.Exists.
-                    if (relativePath != null && Directory.Exists(relativePath))
+                    if (fullPath != null && Directory.Exists(fullPath))
                     {
-                        CatDosCommand cmd = new CatDosCommand("OTHER", "Explorer \"" + relativePath + "\"", ADELEWSViewUI_nls.Explore2);
+                        CatDosCommand cmd = new CatDosCommand("OTHER", "Explorer \"" + fullPath + "\"", ADELEWSViewUI_nls.Explore2);
                         cmd.RegisterTrace = false;
                         CatToolServices.Instance.ExecuteDosCommand(cmd);
                     }
@@ -334,14 +334,14 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
                 foreach (ScmInfoNode item in c)
                 {
-                    string localPath = "";
+                    string changeSet = "";
                     TreeNode p = item.Parent;
                     // The parent's Tag is passed as the second argument; a node without a parent
                     // sends an empty string, and a parent Tag that is not a string sends null.
-                    if (p != null) localPath = p.Tag as string;
+                    if (p != null) changeSet = p.Tag as string;
                     string relativePath = item.Tag.ToString();
 
-                    ADLEngineUI.AdlLocalDiff (relativePath, localPath);
+                    ADLEngineUI.AdlLocalDiff (relativePath, changeSet);
                 }
             }
             catch (Exception)
@@ -356,7 +356,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             Cursor.Current = Cursors.WaitCursor;
             string path = CatToolServices.Instance.CurrentWorkspacePath;
 
-            string s = string.Format("These elements will be removed permanently:");
+            string message = "These elements will be removed permanently:";
 
             string selNodes = "";
             // Builds the confirmation list in reverse selection order. Entries that are not
@@ -369,7 +369,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                 selNodes += item.RelativePath + System.Environment.NewLine;
             }
             // Anything other than Yes cancels the whole deletion before any file is touched.
-            if (ConfirmPanel.Show (ADELEWSViewUI_nls.Delete, s, selNodes) != DialogResult.Yes)
+            if (ConfirmPanel.Show (ADELEWSViewUI_nls.Delete, message, selNodes) != DialogResult.Yes)
                 return;
 
             string localPath;

@@ -122,7 +122,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       this.treeView1.Nodes.Add(checkNode);
 
       //>Undeclared element
-      TreeNode subNode = new TreeNode(PresentationResources.UndeclaredElements, 7, 7) { NodeFont = new Font(treeView1.Font, FontStyle.Italic), Tag = 1 };
+      TreeNode subNode = new TreeNode(PresentationResources.UndeclaredElements, 7, 7) { NodeFont = new Font(treeView1.Font, FontStyle.Italic), Tag = ScmHelperFilter.UndeclaredElements };
       ctxMenu = new ContextMenuStrip();
       ctxMenu.Items.Add("Remove backup files", PresentationResources.I_PLMEmpty, RemoveAllBak_Click);
       subNode.ContextMenuStrip = ctxMenu;
@@ -145,7 +145,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       checkNode.Nodes.Add(subNode);
 
       // > Other errors
-      subNode = new TreeNode(PresentationResources.OtherErrors, 9, 9) { Tag = 4, NodeFont = new Font(this.treeView1.Font, FontStyle.Italic) };
+      subNode = new TreeNode(PresentationResources.OtherErrors, 9, 9) { Tag = ScmHelperFilter.PotentialErrors, NodeFont = new Font(this.treeView1.Font, FontStyle.Italic) };
       checkNode.Nodes.Add(subNode);
 
 
@@ -342,8 +342,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
       CatInputBox ib = new CatInputBox();
       ib.Text = "Manage change set";
       ib._Label.Text = "Change set description:";
-      DialogResult ibResult = ib.ShowDialog();
-      if (DialogResult.OK == ibResult)
+      if (DialogResult.OK == ib.ShowDialog())
       {
         string csId;
         // Steps run in order: create, describe, make current. The chain stops at the first
@@ -505,8 +504,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         MessageBox.Show(ADELEWSViewUI_nls.There_is_no_file_under_this_node, ADELEWSViewUI_nls.Error, MessageBoxButtons.OK, MessageBoxIcon.None);
         return;
       }
-      TreeNode tnSelected = treeView1.Nodes[0];
-      if (tnSelected == null || tnSelected.Nodes.Count == 0)
+      TreeNode rootNode = treeView1.Nodes[0];
+      if (rootNode == null || rootNode.Nodes.Count == 0)
       {
         MessageBox.Show(ADELEWSViewUI_nls.There_is_no_file_under_this_node, ADELEWSViewUI_nls.Error, MessageBoxButtons.OK, MessageBoxIcon.None);
         return;
@@ -552,7 +551,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           // it, both the synchro and promote nodes are taken out of the tree. Otherwise the
           // synchro node is re-added and cleared, and the promote node is restored only in the
           // default layout.
-          SynchroBtn.Enabled = (AdlAdeleServices.Instance.WsProps & model.AdlWorkSpace.WsProperties.WsNosync) == 0 ? true : false;
+          SynchroBtn.Enabled = (AdlAdeleServices.Instance.WsProps & model.AdlWorkSpace.WsProperties.WsNosync) == 0;
           if (!SynchroBtn.Enabled)
             _synchroNode.Remove();
           else
@@ -735,12 +734,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     /// <summary>
     /// Copies the tree nodes for filtering.
     /// </summary>
-    /// <param name="treeview1">The treeview1.</param>
-    /// <param name="treeview2">The treeview2.</param>
-    public void CopyTreeNodes(TreeView treeview1, TreeView treeview2, string filter)
+    /// <param name="sourceTree">The tree whose nodes are copied.</param>
+    /// <param name="targetTree">The tree that receives the copies.</param>
+    public void CopyTreeNodes(TreeView sourceTree, TreeView targetTree, string filter)
     {
       Trace.WriteLine("filtre de visu: " + filter);
-      foreach (TreeNode n in treeview1.Nodes)
+      foreach (TreeNode n in sourceTree.Nodes)
       {
         var nc = n.Clone() as TreeNode;
         if (nc != null)
@@ -749,7 +748,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
           // copy the children
           CopyChildren(nc, n, filter);
           Trace.WriteLine("\t " + nc.Text);
-          treeview2.Nodes.Add(nc);
+          targetTree.Nodes.Add(nc);
           nc.Expand();
         }
       }

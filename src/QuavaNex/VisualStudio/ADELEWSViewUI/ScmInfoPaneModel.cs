@@ -46,7 +46,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         public ScmInfoPaneModel()
         {
             // Refresh display for change in filter
-            ScmHelperFilter.StatusChanged += new QuavaNex.VisualStudio.ADELEWSViewUI.FilterStatusChangedEventHandler(FilterStatusChanged);
+            ScmHelperFilter.StatusChanged += new FilterStatusChangedEventHandler(FilterStatusChanged);
             // Catia
             CatEventManager.Instance().CmdExecuted += new EventHandler<CatAfterEventArgs>(OnCatEventRequest);
             // ADL

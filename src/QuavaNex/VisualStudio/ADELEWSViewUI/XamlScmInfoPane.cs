@@ -168,7 +168,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         /// <summary>
         /// Computes the change set list
         /// </summary>
-        private void LsCs_Click(object p1, object p2)
+        private void LsCs_Click(object sender, object e)
         {
 
             if (_model == null)
