@@ -102,11 +102,9 @@ namespace WsXAdlMenu
                 {
                     //attach frameworks
                     case AdlAttachSourceModel.SelectionType.Framework:
-                        string tmp = pageSource.FrameworkName;
-
                         // Several frameworks can be entered as one semicolon-separated string, and
                         // each is attached separately.
-                        string[] fw = tmp.Split(';');
+                        string[] fw = pageSource.FrameworkName.Split(';');
                         CatInfoDlgManager.UpdateStatusBar(ADELEWSViewUI.ADELEWSViewUI_nls.AttachingFrameworks);
 
                         StringBuilder log = new StringBuilder();
@@ -150,7 +148,7 @@ namespace WsXAdlMenu
                             // the same tree.
                             if (ws.Tree.Contains(tree))
                                 continue;
-                            if (!IsSafeArgument(tree) || !IsSafeArgument(ws.Name) || !IsSafeArgument(Convert.ToString(ws.Parent)))
+                            if (!IsSafeArgument(tree) || !IsSafeArgument(ws.Name) || !IsSafeArgument(ws.Parent))
                                 continue;
                             
                             var new_cmd = String.Format("adl_link_ws {0} -parent_ws {1} -tree {2}", ws.Name, ws.Parent, tree);

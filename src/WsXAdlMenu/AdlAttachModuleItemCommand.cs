@@ -37,22 +37,22 @@ namespace WsXAdlMenu
 
                     // Stays empty unless the first selected item is a framework, whose name then
                     // preselects the attach source.
-                    string wsName = "";
+                    string fwName = "";
                     IEnumerable<WsExploreElement> selection = XamlWsExplorerPane.Selection;
                     WsExploreElement item = selection.FirstOrDefault();
                     if (item != null)
                     {
                         CatFramework fw = item.AssocElement as CatFramework;
-                        if (fw != null) wsName = fw.Name;
+                        if (fw != null) fwName = fw.Name;
                     }
                     System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
                     // BE740 : unify title coding
                     XamlWizardDlg pPropertiesDialog = new XamlWizardDlg
                     { Title = "FENDELOR - Attach Module" };
-                    AdlAttachSourceModel sourceModel = new AdlAttachSourceModel(w, wsName);
+                    AdlAttachSourceModel sourceModel = new AdlAttachSourceModel(w, fwName);
                     AdlAttachSelectModel selectModel = new AdlAttachSelectModel(sourceModel, true);
-                    XamlAttachSelection selection1 = new XamlAttachSelection(selectModel);
-                    pPropertiesDialog.AddWizardPage(new WizardPage(selection1, selectModel));
+                    XamlAttachSelection selectionPage = new XamlAttachSelection(selectModel);
+                    pPropertiesDialog.AddWizardPage(new WizardPage(selectionPage, selectModel));
                     // BE740 : unify title coding
                     pPropertiesDialog.Title = "FENDELOR - Attach modules";
                     pPropertiesDialog.StartDialog();
@@ -63,7 +63,7 @@ namespace WsXAdlMenu
                     {
                         IEnumerable<string> attachList = selectModel.ObjectListToAttach;
                         // Status information for user
-                        CatInfoDlgManager.UpdateStatusBar(QuavaNex.VisualStudio.ADELEWSViewUI.ADELEWSViewUI_nls.AttachingFrameworks);
+                        CatInfoDlgManager.UpdateStatusBar(ADELEWSViewUI_nls.AttachingFrameworks);
                         int total = attachList.Count();
                         int indexUser = 0;
                         StringBuilder sbErr = new StringBuilder();
@@ -71,13 +71,13 @@ namespace WsXAdlMenu
                         // stop the rest.
                         foreach (string sPath in attachList)
                         {
-                            CatToolServices.ActionMngr.MacroAction = QuavaNex.VisualStudio.ADELEWSViewUI.ADELEWSViewUI_nls.Attaching + sPath;
+                            CatToolServices.ActionMngr.MacroAction = ADELEWSViewUI_nls.Attaching + sPath;
                             // Progress counts from zero: with three paths the bar reports 0, 1 and
                             // 2 of 3, then 3 of 3 after the loop.
                             if (CatInfoDlgManager.StatusBar != null)
                                 CatInfoDlgManager.StatusBar.Progress(true, sPath, indexUser++, total);
                             // BE15086 : Adele error reports in SCM
-                            AdlDosCommand cmd = new AdlDosCommand("adl_attach " + sPath, QuavaNex.VisualStudio.ADELEWSViewUI.ADELEWSViewUI_nls.AttachAFramework) { SilentError = true };
+                            AdlDosCommand cmd = new AdlDosCommand("adl_attach " + sPath, ADELEWSViewUI_nls.AttachAFramework) { SilentError = true };
                             // BE10203 : provide integration into CSE wizard
                             CatToolServices.Instance.ExecuteDosCommand(cmd);
                             // Errors are silenced per call and gathered here so the user gets one
@@ -86,7 +86,7 @@ namespace WsXAdlMenu
                                 sbErr.AppendFormat("{0}\n------------------------------\n{1}\n=============================\n", cmd.Cmd, cmd.Trace);
                         }
                         if (sbErr.Length > 0)
-                            XamlLogItemDlg.DisplayMessage(sbErr.ToString(), QuavaNex.VisualStudio.ADELEWSViewUI.ADELEWSViewUI_nls.AttachAFramework);
+                            XamlLogItemDlg.DisplayMessage(sbErr.ToString(), ADELEWSViewUI_nls.AttachAFramework);
                         if (CatInfoDlgManager.StatusBar != null)
                             CatInfoDlgManager.StatusBar.Progress(false, "", total, total);
                         CatInfoDlgManager.ClearStatusBar();

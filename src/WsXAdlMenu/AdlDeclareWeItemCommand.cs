@@ -34,11 +34,9 @@ namespace WsXAdlMenu
 
                 foreach (WsExploreElement element in selection)
                 {
-                    CatWsViewObject w = element.AssocElement;
-
                     // Assumes every selected element has an associated object; a null one throws
                     // and ends the loop.
-                    AdlMenus.__DeclareInSCM(w.LsFwId);
+                    AdlMenus.__DeclareInSCM(element.AssocElement.LsFwId);
                 }
 
                 if (CatInfoDlgManager.StatusBar != null)

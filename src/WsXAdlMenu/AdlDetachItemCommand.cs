@@ -55,10 +55,10 @@ namespace WsXAdlMenu
                 {
 
                     if (CatInfoDlgManager.StatusBar != null)
-                        CatInfoDlgManager.StatusBar.Progress(true, QuavaNex.VisualStudio.ADELEWSViewUI.ADELEWSViewUI_nls.Detaching, indexUser++, total);
+                        CatInfoDlgManager.StatusBar.Progress(true, ADELEWSViewUI_nls.Detaching, indexUser++, total);
 
-                    CatWsViewObject w = element.AssocElement;
-                    if (w == null) continue;
+                    CatWsViewObject viewObject = element.AssocElement;
+                    if (viewObject == null) continue;
 
                     // A solution project named like the item is removed and everything saved
                     // before the detach, so the open solution no longer uses it.
@@ -68,7 +68,7 @@ namespace WsXAdlMenu
                         {
                             if (project != null)
                             {
-                                if (project.Name == w.Name)
+                                if (project.Name == viewObject.Name)
                                 {
                                     pDte2.Solution.Remove(project);
                                     pDte2.ExecuteCommand("File.SaveAll", "");
@@ -79,15 +79,15 @@ namespace WsXAdlMenu
                         }
 
                     }
-                    string path = w.FullPath;
+                    string path = viewObject.FullPath;
                     // The tool takes a path relative to the workspace, and the quotes below keep
                     // paths with spaces as one argument.
                     path = CatToolServices.FromFullPathToRelative(path);
 
-                    CatToolServices.ActionMngr.MacroAction = QuavaNex.VisualStudio.ADELEWSViewUI.ADELEWSViewUI_nls.Detaching + path;
-                    string moduleType = QuavaNex.VisualStudio.ADELEWSViewUI.ADELEWSViewUI_nls.DetachAFramework;
-                    if (_type == objectType.Module) moduleType = QuavaNex.VisualStudio.ADELEWSViewUI.ADELEWSViewUI_nls.DetachAModule;
-                    else if (_type == objectType.Data) moduleType = QuavaNex.VisualStudio.ADELEWSViewUI.ADELEWSViewUI_nls.DetachAData;
+                    CatToolServices.ActionMngr.MacroAction = ADELEWSViewUI_nls.Detaching + path;
+                    string moduleType = ADELEWSViewUI_nls.DetachAFramework;
+                    if (_type == objectType.Module) moduleType = ADELEWSViewUI_nls.DetachAModule;
+                    else if (_type == objectType.Data) moduleType = ADELEWSViewUI_nls.DetachAData;
                     AdlDosCommand cmd = new AdlDosCommand("adl_detach \"" + path + "\"", moduleType);
                     // BE10203 : provide integration into CSE wizard
                     cmd.OutputPane = CatwsViewTools.Instance().GetBuildOutputPane("SCM");

@@ -56,11 +56,11 @@ namespace WsXAdlMenu
 
                         System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.WaitCursor;
 
-                        dlg.GetChoices(out sTrees, out string workItems, out int IRAG);
+                        dlg.GetChoices(out sTrees, out string workItems, out int simulate);
 
                         // The engine result maps to 0 for success and -1 for failure, and that
                         // status goes back to the dialog.
-                        status = ADLEngineUI.AdlPromoteUi(Convert.ToBoolean(IRAG), workItems, sTrees) ? 0 : -1;
+                        status = ADLEngineUI.AdlPromoteUi(Convert.ToBoolean(simulate), workItems, sTrees) ? 0 : -1;
                         dlg.OnAfterOK(status);
                     }
                     catch (Exception)

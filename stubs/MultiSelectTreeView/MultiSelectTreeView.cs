@@ -20,7 +20,7 @@ namespace System.Windows.Controls
 
         public bool AllowEditItems { get; set; }
 
-        public new event EventHandler SelectionChanged;
+        public event EventHandler SelectionChanged;
 
         public bool ClearSelection()
         {

@@ -39,8 +39,8 @@ namespace Microsoft.VisualStudio.Shell.Interop
 
     public enum __VSFINDTOOLWIN
     {
-        FTW_fFrameOnly = 0x00080000,
-        FTW_fForceCreate = 0x00100000
+        FTW_fForceCreate = 0x00080000,
+        FTW_fFrameOnly = 0x01000000
     }
 
     public interface IVsWindowFrame

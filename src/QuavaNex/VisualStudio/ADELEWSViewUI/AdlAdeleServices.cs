@@ -126,16 +126,16 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                 AdlWsInfo.Clear();
                 if (string.IsNullOrEmpty(trace))
                     return 0;
-                using (StringReader r = new StringReader(trace))
+                using (StringReader reader = new StringReader(trace))
                 {
                     // Reading stops when the next character code is 0 or 1 or at end of text; the
                     // first line starting with #ERR# is shown and ends the method with 1.
-                    while (r.Peek() > 1)
+                    while (reader.Peek() > 1)
                     {
-                        string l = r.ReadLine();
-                        if (l != null && l.StartsWith("#ERR#", StringComparison.Ordinal))
+                        string line = reader.ReadLine();
+                        if (line != null && line.StartsWith("#ERR#", StringComparison.Ordinal))
                         {
-                            MessageBox.Show(l);
+                            MessageBox.Show(line);
                             return 1;
         }
                     }
@@ -179,15 +179,14 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         {
             try
             {
-                var toolWin = (IVsUIShell)CatToolServices.Instance.ServiceProvider.GetService(typeof(IVsUIShell));
+                var uiShell = (IVsUIShell)CatToolServices.Instance.ServiceProvider.GetService(typeof(IVsUIShell));
                 Guid myToolGuid = new Guid("6FB3D1A1-70D2-41ad-9834-FB25DC2CE9A1");
                 IVsWindowFrame windowFrame;
-                // Flag 0x00080000 is passed as given; if the frame lookup does not succeed, the
-                // window stays null and is looked up again on the next access.
-                if( toolWin.FindToolWindow(0x00080000, ref myToolGuid, out windowFrame) != VSConstants.S_OK )
+                // If the frame lookup does not succeed, the window stays null and is looked up
+                // again on the next access.
+                if( uiShell.FindToolWindow((uint)__VSFINDTOOLWIN.FTW_fForceCreate, ref myToolGuid, out windowFrame) != VSConstants.S_OK )
                     return;
-                var service = CatToolServices.Instance.ServiceProvider.GetService(typeof(DTE));
-                var ide = (DTE2) service;
+                var ide = (DTE2) CatToolServices.Instance.ServiceProvider.GetService(typeof(DTE));
                 if (ide == null || ide.Windows == null)
                     return;
                 _scmWindow = ide.Windows.Item("{6FB3D1A1-70D2-41ad-9834-FB25DC2CE9A1}");
@@ -276,49 +275,49 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             }
         }
 
-        private void ParseLsOutFile(string tempfile, CatDosCommand c)
+        private void ParseLsOutFile(string tempfile, CatDosCommand scmCmd)
         {
             int size = Convert.ToInt32(new FileInfo(tempfile).Length);
             // Trace capacity is raised to the file size plus one before appending; a file over
             // Int32.MaxValue bytes makes Convert throw.
-            if (c.Trace.Capacity < size)
-                c.Trace.Capacity = size+1;  // Need to avoid going over it
+            if (scmCmd.Trace.Capacity < size)
+                scmCmd.Trace.Capacity = size+1;  // Need to avoid going over it
             using (StreamReader sr = new StreamReader(tempfile))
             {
                 while (!sr.EndOfStream)
                 {
                     string contentLine = sr.ReadLine();
-                    c.Trace.Append(contentLine);
+                    scmCmd.Trace.Append(contentLine);
                     if (contentLine == null)
                         continue;
                     // Lines split on ';'. Three fields are a directory; more than five are a file,
                     // where field 4 = "1" means checked out and otherwise field 5 = "1" means
                     // private checkout; any other line defaults to checked in with no name and is
                     // skipped.
-                    var linecontent = contentLine.Split(';');
+                    var fields = contentLine.Split(';');
                     var status = SourceControlStatus.CheckedIn;
-                    string className = "";
-                    if (linecontent.Length == 3)
+                    string elementPath = "";
+                    if (fields.Length == 3)
                     {
                         // Field 1 is the element path; '/' becomes the platform separator so keys
                         // match local paths.
-                        className = linecontent[1].Replace('/', Path.DirectorySeparatorChar);
+                        elementPath = fields[1].Replace('/', Path.DirectorySeparatorChar);
                         status = SourceControlStatus.Directory;
                     }
-                    if (linecontent.Length > 5)
+                    if (fields.Length > 5)
                     {
-                        className = linecontent[1].Replace('/', Path.DirectorySeparatorChar);
-                        if ((linecontent[4] == "1"))
+                        elementPath = fields[1].Replace('/', Path.DirectorySeparatorChar);
+                        if ((fields[4] == "1"))
                             status = SourceControlStatus.CheckedOut;
-                        else if ((linecontent[5] == "1"))
+                        else if ((fields[5] == "1"))
                             status = SourceControlStatus.PrivateCheckout;
                     }
                     // Duplicate paths overwrite, so the last line for an element wins.
-                    if (AdlDico != null && !string.IsNullOrEmpty(className))
-                        if (AdlDico.ContainsKey(className))
-                            AdlDico[className] = status;
+                    if (AdlDico != null && !string.IsNullOrEmpty(elementPath))
+                        if (AdlDico.ContainsKey(elementPath))
+                            AdlDico[elementPath] = status;
                         else
-                            AdlDico.Add(className, status);
+                            AdlDico.Add(elementPath, status);
                 }
             }
         }

@@ -40,19 +40,19 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             CatwsViewTools.CurActionDlg.NoShow();
             // Any parse or display error is shown (when it has a message) and makes activation
             // fail instead of throwing.
-            bool flag;
+            bool result;
             try
             {
-                flag = VisualizeInTree(lsOutp);
+                result = VisualizeInTree(lsOutp);
             }
             catch (Exception ex)
             {
                 if ((ex.Message.Length > 0))
                     MessageBox.Show(ex.Message, ADELEWSViewUI_nls.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                flag = false;
+                result = false;
             }
             CatwsViewTools.CurActionDlg.NoShow();
-            return flag;
+            return result;
         }
         /// <summary>Represents the tree of components contained in the hierarchical framework <tt>frameworkSelected</tt>.</summary>
         /// <param name="frameworkSelected">hierarchical framework name</param>
@@ -62,13 +62,13 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             CleanTree();
             // Lists the modules of the selected framework with -mod -all, then expands the tree
             // fully; the modules checkbox is disabled since the tree already holds the modules.
-            string cmd =
+            string lsOutput =
                 ADLEngineUI.AdlListFrameworks(frameworkSelected + " -mod -all");
             CatwsViewTools.CurActionDlg.NoShow();
-            bool flag;
+            bool result;
             try
             {
-                flag = VisualizeInTree(cmd);
+                result = VisualizeInTree(lsOutput);
                 treeView1.ExpandAll();
                 _cbModulesToo.Enabled = false;
             }
@@ -76,10 +76,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             {
                 if ((ex.Message.Length > 0))
                     MessageBox.Show(ex.Message, ADELEWSViewUI_nls.Error, MessageBoxButtons.OK, MessageBoxIcon.Hand);
-                flag = false;
+                result = false;
             }
             CatwsViewTools.CurActionDlg.NoShow();
-            return flag;
+            return result;
         }
         /// <summary>Represents the model of the ADELE db</summary>
         /// <param name="fullName">the claimed component in the tree</param>

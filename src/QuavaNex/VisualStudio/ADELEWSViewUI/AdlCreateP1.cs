@@ -92,9 +92,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                     CatToolServices.Instance.Need64BitTool = true;
                     // Defaults to 64-bit. A non-empty _MkmkOS_BitMode of "64" keeps it, any other
                     // non-empty value selects 32-bit, and an empty value keeps 64-bit.
-                    var cs = CatToolServices.Instance.GetEnvValue("_MkmkOS_BitMode");
-                    if (string.IsNullOrEmpty(cs) == false)
-                        CatToolServices.Instance.Need64BitTool = cs == "64";
+                    var bitMode = CatToolServices.Instance.GetEnvValue("_MkmkOS_BitMode");
+                    if (string.IsNullOrEmpty(bitMode) == false)
+                        CatToolServices.Instance.Need64BitTool = bitMode == "64";
                     if (CatToolServices.Instance.Need64BitTool == false)
                         _32BitCB.Checked = true;
                 }
@@ -173,16 +173,16 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                 label7.Visible = true;
                 rc = false;
             }
-            var d = "";
+            var parentDir = "";
             try
             {
                 // Accepted when the folder exists or its parent does. For example, "D:\ws\new"
-                // passes if "D:\ws" exists. An empty text leaves d as "" and is rejected. A root
+                // passes if "D:\ws" exists. An empty text leaves parentDir as "" and is rejected. A root
                 // such as "C:\" gives a null parent and skips the check.
                 if (string.IsNullOrEmpty(WorkspaceDirectory) == false)
-                    d = Path.GetDirectoryName(WorkspaceDirectory);
-                if (d != null && (string.IsNullOrEmpty(WorkspaceDirectory)
-                    || (Directory.Exists(WorkspaceDirectory) == false && Directory.Exists(d) == false)))
+                    parentDir = Path.GetDirectoryName(WorkspaceDirectory);
+                if (parentDir != null && (string.IsNullOrEmpty(WorkspaceDirectory)
+                    || (Directory.Exists(WorkspaceDirectory) == false && Directory.Exists(parentDir) == false)))
                 {
                     toolTip1.Show("", _wsDirEdit, 10000);
                     toolTip1.Show(ADELEWSViewUI_nls.The_workspace_directory_is_not_correct, _wsDirEdit, 10000);

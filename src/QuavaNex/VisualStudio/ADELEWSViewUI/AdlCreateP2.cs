@@ -39,17 +39,16 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             Cursor.Current = Cursors.WaitCursor;
             CatInfoDlgManager.UpdateStatusBar(ADELEWSViewUI_nls.ComputingTree);
             CatwsViewTools.CurActionDlg.MacroAction = ADELEWSViewUI_nls.ComputingTree;
-            ((Control) CatwsViewTools.CurActionDlg).Show();
+            CatwsViewTools.CurActionDlg.Show();
 
             var tree = _adlCreateP1.TreeToAttach;
             // GetTempFileName creates the file empty, so the reader can open it even if the
             // command writes nothing.
             var tmpFile = Path.GetTempFileName();
 
-            var tmpWs = _adlCreateP1.ParentWorkspaceName;
             // For example: adl_ls_fw -ws Parent -tree T -program -sep ; -out "C:\Temp\tmp1.tmp".
             // Only the output path is quoted.
-            var command = "adl_ls_fw -ws " + tmpWs;
+            var command = "adl_ls_fw -ws " + _adlCreateP1.ParentWorkspaceName;
             if (tree.Length > 0)
                 command += " -tree " + tree;
             command += " -program -sep ; -out \"" + tmpFile + "\"";

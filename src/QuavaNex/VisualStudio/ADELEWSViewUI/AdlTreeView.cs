@@ -17,7 +17,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
     /// <summary>
     /// Description of Tree Editor
     /// </summary>
-    sealed class AdlTreeView : System.Drawing.Design.UITypeEditor, IDisposable
+    sealed class AdlTreeView : UITypeEditor, IDisposable
     {
 
         readonly AdlInheritanceDlg _tview = new AdlInheritanceDlg();
@@ -46,9 +46,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             Cursor.Current = Cursors.WaitCursor;
             string scmfile = Path.GetTempFileName();
 
-            string svnCmd = "adl_ds_ws -program -sep ; -out \"" + scmfile + "\"";
+            string command = "adl_ds_ws -program -sep ; -out \"" + scmfile + "\"";
 
-            var cmd = new CatDosCommand("SCM", svnCmd, ADELEWSViewUI_nls.GetWorkspaceStatus);
+            var cmd = new CatDosCommand("SCM", command, ADELEWSViewUI_nls.GetWorkspaceStatus);
             CatToolServices.Instance.ExecuteDosCommand(cmd);
             // Error output longer than two characters is treated as a failure: it is shown to the
             // user and the tree is left as before.
@@ -85,12 +85,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                         continue;
 
                     // split line get image-id and node owner
-                    string[] name = line.Split(';');
+                    string[] fields = line.Split(';');
                     //get image id
-                    TreeNode imagenode = new TreeNode(name[3]);
+                    TreeNode imagenode = new TreeNode(fields[3]);
                     _tview.treeView1.Nodes[0].Nodes.Add(imagenode);
                     //Owner
-                    TreeNode ownernode = new TreeNode(ADELEWSViewUI_nls.Parent_ + name[8]);
+                    TreeNode ownernode = new TreeNode(ADELEWSViewUI_nls.Parent_ + fields[8]);
                     imagenode.Nodes.Add(ownernode);
                     
                     // get __WS_STATUS

@@ -45,7 +45,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         public void ForceFwRadio()
         {
             _FwRbn.IsChecked = true;
-            _model.Option = ADELEWSViewUI.model.AdlAttachSourceModel.SelectionType.Framework;
+            _model.Option = AdlAttachSourceModel.SelectionType.Framework;
         }
 
         private void ParentRBtn_Click(object sender, RoutedEventArgs e)

@@ -35,17 +35,17 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
         {
             // The start folder is taken from the workspace name: the name itself if it is a
             // folder, else its parent folder, else none.
-            string sFileName = _model.NewWs.Name;
-            if (!string.IsNullOrEmpty(sFileName))
+            string startFolder = _model.NewWs.Name;
+            if (!string.IsNullOrEmpty(startFolder))
             {
-                if (!Directory.Exists(sFileName))
-                    sFileName = Path.GetDirectoryName(sFileName);
-                if (!Directory.Exists(sFileName))
-                    sFileName = "";
+                if (!Directory.Exists(startFolder))
+                    startFolder = Path.GetDirectoryName(startFolder);
+                if (!Directory.Exists(startFolder))
+                    startFolder = "";
             }
 
             System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
-            folderBrowserDialog.SelectedPath = sFileName;
+            folderBrowserDialog.SelectedPath = startFolder;
             folderBrowserDialog.ShowNewFolderButton = false;
             if (folderBrowserDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
@@ -57,9 +57,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             }
 
             // reactivate this view on the top
-            Window window1 = Window.GetWindow(this);
-            if (window1 != null)
-                window1.Topmost = true;
+            Window window = Window.GetWindow(this);
+            if (window != null)
+                window.Topmost = true;
         }
 
         private void _LocationTb_TextChanged(object sender, TextChangedEventArgs e)

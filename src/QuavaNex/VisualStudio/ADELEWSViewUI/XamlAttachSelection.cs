@@ -52,32 +52,32 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
 
         private void TextBlock_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            AttachObject obj = (sender as TextBlock).DataContext as AttachObject; 
-            if (obj != null)
+            AttachObject item = (sender as TextBlock).DataContext as AttachObject; 
+            if (item != null)
             {
                 // Clicking a full or partial item clears it, and clicking an unselected item
                 // selects it fully. The parent chain is then recomputed through PropagUpSelection.
-                var sel = (obj.Selected == SelectionType.full || obj.Selected == SelectionType.partial) ? SelectionType.none : SelectionType.full;
-                _model.PropagSelection(obj, sel);
-                if (obj.Parent != null)
-                    _model.PropagUpSelection(obj.Parent);
-                _currentobject = obj;
+                var sel = (item.Selected == SelectionType.full || item.Selected == SelectionType.partial) ? SelectionType.none : SelectionType.full;
+                _model.PropagSelection(item, sel);
+                if (item.Parent != null)
+                    _model.PropagUpSelection(item.Parent);
+                _currentobject = item;
             }
         }
 
 
         private void Select_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            AttachObject obj = (sender as StackPanel).DataContext as AttachObject; 
-            if (obj != null)
+            AttachObject item = (sender as StackPanel).DataContext as AttachObject; 
+            if (item != null)
             {
                 // This uses the same toggle rule as the text click, but it also refreshes the
                 // checkbox state afterwards.
-                var sel                = (obj.Selected == SelectionType.full || obj.Selected == SelectionType.partial) ? SelectionType.none : SelectionType.full;
-                _model.PropagSelection(obj, sel);       
-                if(obj.Parent != null)
-                    _model.PropagUpSelection(obj.Parent);
-                _currentobject = obj;
+                var sel                = (item.Selected == SelectionType.full || item.Selected == SelectionType.partial) ? SelectionType.none : SelectionType.full;
+                _model.PropagSelection(item, sel);       
+                if(item.Parent != null)
+                    _model.PropagUpSelection(item.Parent);
+                _currentobject = item;
             }
             _cbModulesToo.IsEnabled = _model.AnySelection;
         }

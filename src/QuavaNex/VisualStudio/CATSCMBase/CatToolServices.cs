@@ -464,7 +464,7 @@ namespace QuavaNex.VisualStudio.CATSCMBase
         private void ReportFailure(CatDosCommand cmd)
         {
             string report = string.Format(CultureInfo.InvariantCulture, "{0} failed (exit code {1}): {2}", cmd.Description, cmd.ExitCode, cmd.Cmd);
-            System.Diagnostics.Trace.WriteLine(report);
+            Trace.WriteLine(report);
             CatInfoDlgManager.UpdateStatusBar(report);
             OutputWindowPane pane = cmd.OutputPane ?? ScmPane();
             if (pane == null)

@@ -60,12 +60,12 @@ namespace QuavaNex.VisualStudio.CATWSDialog
             }
             using (var reader = new StringReader(tcklist ?? ""))
             {
-                string tool;
-                while ((tool = reader.ReadLine()) != null)
+                string line;
+                while ((line = reader.ReadLine()) != null)
                 {
-                    var toks = tool.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                    if (toks.Length > 0 && tool.Length > 1 && !ToolsCombo.Items.Contains(toks[0]))
-                        ToolsCombo.Items.Add(toks[0]);
+                    var words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (words.Length > 0 && line.Length > 1 && !ToolsCombo.Items.Contains(words[0]))
+                        ToolsCombo.Items.Add(words[0]);
                 }
             }
             // The most recent workspace is proposed.

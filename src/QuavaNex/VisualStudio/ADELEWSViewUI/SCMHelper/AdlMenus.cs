@@ -319,10 +319,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
               tdi.title = "Manage change set";
               tdi.message = "Change set description:";
               tdi.answer = node.AssocChange.Description;
-              bool? ret = tdi.ShowDialog();
               // Saves only when the dialog returns true; cancel or null leaves the description
               // unchanged.
-              if (ret.GetValueOrDefault() && ret.HasValue)
+              if (tdi.ShowDialog() == true)
               {
                   ADLEngine.AdlEditCs(node.AssocChange.Identifier, tdi.answer);
                   node.Description = tdi.answer;

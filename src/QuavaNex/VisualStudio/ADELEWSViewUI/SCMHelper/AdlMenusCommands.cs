@@ -269,14 +269,14 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                     if (dlg.ShowDialog() == DialogResult.Cancel)
                         return;
 
-                    var removednode = dlg.SelectedFile();
-                    if (string.IsNullOrEmpty(removednode))
+                    var removedPath = dlg.SelectedFile();
+                    if (string.IsNullOrEmpty(removedPath))
                     {
                         ADLEngineUI.AdlMakeElementUi(path, "");
                         return;
                     }
 
-                    Relink(removednode, path);
+                    Relink(removedPath, path);
                 }
             }
         }
@@ -418,8 +418,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
                     return;
 
                 // e.g. "src\a\file.cpp" gives "src\a\*.cpp"
-                string ext = node.RelativePath;
-                string filter = Path.Combine(Path.GetDirectoryName(ext), "*" + Path.GetExtension(ext));
+                string relativePath = node.RelativePath;
+                string filter = Path.Combine(Path.GetDirectoryName(relativePath), "*" + Path.GetExtension(relativePath));
 
                 using (ScmHelperFilterEditionDialog dialog = new ScmHelperFilterEditionDialog(filter))
                 {

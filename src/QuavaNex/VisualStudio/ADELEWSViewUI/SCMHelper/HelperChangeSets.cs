@@ -53,7 +53,6 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
             Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header =  ADELEWSViewUI_nls.RemoveAllPrivateCheckedOutFiles, Name = "RemoveAllPrivateAcqs" });
             Menu.Items.Add(new System.Windows.Controls.Separator());
 
-            AdlMenus _adlMenus = AdlMenus.Instance();
             // Promote is bound to a command rather than to a Name, so Menu_PreviewMouseDown never
             // sees it.
             Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = ADELEWSViewUI_nls.Promote, Command = new AdlMenus.PromoteCommand() });
@@ -89,8 +88,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                 List<ScmInfoElement> list = new List<ScmInfoElement>();
                 // Children are change-set nodes, so one level is flattened to compare their files
                 // rather than the change sets themselves.
-                foreach (ScmInfoElement note in Children)
-                    list.AddRange(note.Children);
+                foreach (ScmInfoElement changeSet in Children)
+                    list.AddRange(changeSet.Children);
 
                 XamlScmInfoPane.Selection = list;
                 new AdlMenus.CompareCommand().Execute(null);
@@ -114,7 +113,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                         {
                             // Only files shown as private acquisitions are removed. Other files of
                             // the current change set stay out of the selection.
-                            XamlScmInfoPane.Selection = privList.OfType<HelperFile>().Where((Elem) => Elem.IconType == HelperFile.ICONTYPE.priv);
+                            XamlScmInfoPane.Selection = privList.OfType<HelperFile>().Where(file => file.IconType == HelperFile.ICONTYPE.priv);
                             new AdlMenus.RemovePrivateAcqCommand().Execute(null);
                         }
                         break;
@@ -135,29 +134,28 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
 
             // Nothing happens unless the dialog returns true. Cancel or close returns false or
             // null.
-            if (((Window)tDlg).ShowDialog().GetValueOrDefault() == true)
+            if (tDlg.ShowDialog() == true)
             {
-                string Changeset;
+                string changeSetId;
                 // The steps run in a fixed order: create, then describe, then make current. The
                 // first failure stops the chain, so a set that was created but failed later stays
                 // on the server without being shown here.
-                if (!ADLEngine.AdlMakeCs(out Changeset))
+                if (!ADLEngine.AdlMakeCs(out changeSetId))
                     System.Windows.Forms.MessageBox.Show("Could not create new ChangeSet", "ERROR");
-                else if (!ADLEngine.AdlEditCs(Changeset, tDlg.answer))
+                else if (!ADLEngine.AdlEditCs(changeSetId, tDlg.answer))
                     System.Windows.Forms.MessageBox.Show("Could not set new changeset description", "ERROR");
-                else if (!ADLEngine.AdlChangeCs(Changeset))
+                else if (!ADLEngine.AdlChangeCs(changeSetId))
                     System.Windows.Forms.MessageBox.Show("Could not make new ChangeSet current", "ERROR");
                 else
                 {
                     // Find if there is a current element
                     HelperChangeSet cCurrent = (from scmElement in Children.OfType<HelperChangeSet>()
-                                                 where (scmElement as HelperChangeSet).IsCurrent == true
+                                                 where scmElement.IsCurrent
                                                  select scmElement).FirstOrDefault();
 
                     // Add a change set element in the tree
-                    HelperChangeSet n = new HelperChangeSet(new ChangeSet { Identifier = Changeset, Description = tDlg.answer, Status = "OPENED", Current = true });
-                    n.Parent = this;
-                    HelperChangeSet newC = n;
+                    HelperChangeSet newC = new HelperChangeSet(new ChangeSet { Identifier = changeSetId, Description = tDlg.answer, Status = "OPENED", Current = true });
+                    newC.Parent = this;
                     Children.Add(newC);
 
                     // Fill (only special checked files are shown)
@@ -198,7 +196,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                     return null;
 
                 return (from scmElement in Children.OfType<HelperChangeSet>()
-                        where (scmElement as HelperChangeSet).IsCurrent == true
+                        where scmElement.IsCurrent
                         select scmElement).FirstOrDefault();
             }
         }

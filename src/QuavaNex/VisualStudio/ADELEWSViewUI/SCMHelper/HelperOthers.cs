@@ -40,8 +40,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                 // Cast throws if any child is not a HelperFile. Enumeration is deferred, so it
                 // runs on each read.
                 return Children.Cast<HelperFile>()
-                    .Where(node => (node).IconType == HelperFile.ICONTYPE.missing)
-                    .Select(resp => resp.RelativePath);
+                    .Where(node => node.IconType == HelperFile.ICONTYPE.missing)
+                    .Select(file => file.RelativePath);
             }
         }
 
@@ -49,7 +49,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
         {
             // Filter slot 4 is read here and written in the handler below. The label is chosen
             // once, so it shows the state at the time the menu was built.
-            MenuItem mItem = ScmHelperFilter.Instance.IsActive(4) ?
+            MenuItem mItem = ScmHelperFilter.Instance.IsActive(ScmHelperFilter.PotentialErrors) ?
                 new MenuItem() { Header = ADELEWSViewUI_nls.DeactivateFilter, Name = "OnDeActivateFilter" } :
                 new MenuItem() { Header = ADELEWSViewUI_nls.ActivateFilter, Name = "OnActivateFilter" };
 
@@ -63,12 +63,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
             if (sName == "OnDeActivateFilter")
             {
                 // Desactivate global missing files alias deleted ones
-                ScmHelperFilter.Instance.SetAsActive(4, false);
+                ScmHelperFilter.Instance.SetAsActive(ScmHelperFilter.PotentialErrors, false);
             }
             else if (sName == "OnActivateFilter")
             {
                 // Activate global missing files alias deleted ones
-                ScmHelperFilter.Instance.SetAsActive(4, true);
+                ScmHelperFilter.Instance.SetAsActive(ScmHelperFilter.PotentialErrors, true);
             }
         }
     }

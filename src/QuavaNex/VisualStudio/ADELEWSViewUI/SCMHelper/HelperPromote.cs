@@ -35,7 +35,6 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
 
             Menu.Items.Add(new System.Windows.Controls.Separator());
 
-            AdlMenus _adlMenus = AdlMenus.Instance();
             // Promote and Merge are bound to commands and have no Name, so they bypass the
             // handler.
             Menu.Items.Add(new System.Windows.Controls.MenuItem() { Header = ADELEWSViewUI_nls.Promote, Command = new AdlMenus.PromoteCommand() });

@@ -79,15 +79,15 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                     {
                         // Only direct children whose display name ends with ".old" or ".bak" are
                         // taken; the match is case-sensitive, so "x.BAK" is not removed.
-                        List<ScmInfoElement> projectModelsList = this.Children.Where(tnI => tnI.DisplayName.EndsWith(".old") || tnI.DisplayName.EndsWith(".bak")).ToList();
+                        List<ScmInfoElement> backupFiles = Children.Where(child => child.DisplayName.EndsWith(".old") || child.DisplayName.EndsWith(".bak")).ToList();
                         string workSpaceFullPath = CatToolServices.Instance.CurrentWorkspacePath;
                         string title = string.Format("These elements will be removed permanently:");
                         string message = "";
                         // The confirmation text lists the paths in reverse order of the children;
                         // null entries are skipped here but not in the deletion loop.
-                        for (int i = projectModelsList.Count - 1; i>=0; i--)
+                        for (int i = backupFiles.Count - 1; i>=0; i--)
                         {
-                            ScmInfoElement node = projectModelsList[i];
+                            ScmInfoElement node = backupFiles[i];
                             if (node == null) continue;
 
                             message += node.RelativePath + Environment.NewLine;
@@ -96,7 +96,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                         // the panel still opens with an empty message.
                         if (!XamlConfirmPanel.Show(ADELEWSViewUI_nls.Delete, title, message))
                             return;
-                        foreach (ScmInfoElement node in projectModelsList)
+                        foreach (ScmInfoElement node in backupFiles)
                         {
                             string elementFullPath = "";
                             try
@@ -114,11 +114,11 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.SCMHelper
                             }
                             catch (System.IO.IOException oe)
                             {
-                                System.Windows.Forms.MessageBox.Show(string.Format(QuavaNex.VisualStudio.ADELEWSViewUI.ADELEWSViewUI_nls.__0___Delete_could_not_be_performed_because_the_file_is_locked_, elementFullPath), oe.GetType().Name);
+                                System.Windows.Forms.MessageBox.Show(string.Format(ADELEWSViewUI_nls.__0___Delete_could_not_be_performed_because_the_file_is_locked_, elementFullPath), oe.GetType().Name);
                             }
                             catch (System.UnauthorizedAccessException ne)
                             {
-                                System.Windows.Forms.MessageBox.Show(string.Format(QuavaNex.VisualStudio.ADELEWSViewUI.ADELEWSViewUI_nls.__0___Delete_could_not_be_performed_because_the_file_is_locked_, elementFullPath), ne.GetType().Name);
+                                System.Windows.Forms.MessageBox.Show(string.Format(ADELEWSViewUI_nls.__0___Delete_could_not_be_performed_because_the_file_is_locked_, elementFullPath), ne.GetType().Name);
                             }
                             catch (Exception)
                             {

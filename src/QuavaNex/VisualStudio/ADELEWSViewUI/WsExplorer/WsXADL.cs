@@ -21,11 +21,10 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.WsExplorer
         public WsXAdlData(CatWsViewObject newdata, WsExploreElement parent)
             : base(newdata, parent)
         {
-			AdlAdeleServices lAdelServices = AdlAdeleServices.Instance;
             data = newdata as AdlData;
 			// Without a matching AdlDico key the base icon is kept, so only items known to the
 			// source-control dictionary get the scm_adldata image.
-			if (lAdelServices.AdlDico.ContainsKey(data.LsFwId))
+			if (AdlAdeleServices.Instance.AdlDico.ContainsKey(data.LsFwId))
 				this.Icon = @"pack://application:,,,/ADELEWSViewUI;component/Resources/scm_adldata.gif";
 
             this.DisplayName = data.Name;
@@ -67,9 +66,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.WsExplorer
         public WsXAdlFramework(CatWsViewObject assocElement, WsExploreElement parentElement = null)
             : base(assocElement, parentElement)
         {
-			AdlAdeleServices lAdelServices = AdlAdeleServices.Instance;
             framework = assocElement as AdlFramework;
-			if (lAdelServices.AdlDico.ContainsKey(framework.LsFwId))
+			if (AdlAdeleServices.Instance.AdlDico.ContainsKey(framework.LsFwId))
 				this.Icon = @"pack://application:,,,/ADELEWSViewUI;component/Resources/scm_adlframework.gif";
             this.DisplayName = framework.Name;
         }
@@ -137,9 +135,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.WsExplorer
         public WsXAdlModule(CatWsViewObject newmodule, WsExploreElement parent)
             : base(newmodule, parent)
         {
-			AdlAdeleServices lAdelServices = AdlAdeleServices.Instance;
             module = newmodule as AdlModule;
-			if (lAdelServices.AdlDico.ContainsKey(module.LsFwId))
+			if (AdlAdeleServices.Instance.AdlDico.ContainsKey(module.LsFwId))
 				this.Icon = @"pack://application:,,,/ADELEWSViewUI;component/Resources/scm_adlmodule.gif";
             this.DisplayName = module.Name;
         }
@@ -327,12 +324,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.WsExplorer
             int wsPathLength = workspace.FullPath.Length;
             foreach (string framework in frameworks)
             {
-                string fw_name = Path.GetFileName(framework);
+                string fwName = Path.GetFileName(framework);
                 // For a path like C:\ws\FwA with FullPath C:\ws (length 5), Substring(6) gives
                 // "fwa".
                 string op_full_path = framework.Substring(wsPathLength + 1).ToLower();
 
-                CatFramework newframework = new AdlFramework(workspace.FullPath, fw_name, workspace);
+                CatFramework newframework = new AdlFramework(workspace.FullPath, fwName, workspace);
                 WsXAdlFramework element = new WsXAdlFramework(newframework, this);
                 // Each framework fills its children right away, so the whole tree is loaded before
                 // it is added.

@@ -54,7 +54,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
                 if (String.IsNullOrEmpty(statusToParse)) throw new ArgumentException("no entry");
                 if (!statusToParse.Contains("#ERR#"))
                 {
-                    string[] readCursor = statusToParse.Split(new[] { Environment.NewLine },StringSplitOptions.RemoveEmptyEntries);
+                    string[] lines = statusToParse.Split(new[] { Environment.NewLine },StringSplitOptions.RemoveEmptyEntries);
                     // Frameworks listed while choosing by framework start fully selected, and in
                     // every other source mode they start unselected.
                     bool alreadySelected = _modelSource.Option == AdlAttachSourceModel.SelectionType.Framework;
@@ -64,34 +64,34 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
                         // Index of the last framework node added; module and data lines attach to
                         // it, so they must follow their folder's line in the output.
                         int folderIndex = -1;
-                        foreach (string str in readCursor)
+                        foreach (string line in lines)
                         {
-                            string[] substring = str.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
-                            if (substring[1] == "DATA")
+                            string[] fields = line.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+                            if (fields[1] == "DATA")
                             {
-                                string dataFileName = Path.GetFileName(substring[0]);
+                                string dataFileName = Path.GetFileName(fields[0]);
                                 // Data files whose name starts with "cnext" (case-insensitive) are
                                 // never offered.
                                 if ((dataFileName != null) && dataFileName.StartsWith("cnext", StringComparison.OrdinalIgnoreCase)) continue;
                             }
 
-                            if (substring[1] == "FRAMEWORK")
+                            if (fields[1] == "FRAMEWORK")
                             {
                                 // A framework is listed when its third column is "0" or it is not
                                 // already in the workspace; other framework lines are dropped.
-                                if (substring[2] == "0" || !AlreadyAttached(substring[0]))
+                                if (fields[2] == "0" || !AlreadyAttached(fields[0]))
                                 {
-                                    _dico.Add(substring[0], substring[4]);
-                                    lst.Add(new AttachObject { Name = substring[0], ObjectType = AttachObjType.framework, Selected = alreadySelected ? SelectionType.full : SelectionType.none });
+                                    _dico.Add(fields[0], fields[4]);
+                                    lst.Add(new AttachObject { Name = fields[0], ObjectType = AttachObjType.framework, Selected = alreadySelected ? SelectionType.full : SelectionType.none });
                                     folderIndex += 1;
                                 }
                                 continue;
                             }
 
                             // Module and data lines are kept only when their third column is "0".
-                            if (substring[2] != "0") continue;
+                            if (fields[2] != "0") continue;
 
-                            string insideFolderName = Path.GetDirectoryName(substring[0]);
+                            string insideFolderName = Path.GetDirectoryName(fields[0]);
 
                             // A new folder node is opened whenever the parent directory differs
                             // from the last node's name, so one folder split across the output
@@ -100,19 +100,19 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
                             {
                                 // Only the first tree seen for a folder is kept, because a
                                 // duplicate key would throw on Add.
-                                if ((insideFolderName != null) && (!_dico.ContainsKey(insideFolderName))) _dico.Add(insideFolderName, substring[4]);
+                                if ((insideFolderName != null) && (!_dico.ContainsKey(insideFolderName))) _dico.Add(insideFolderName, fields[4]);
                                 var obj=new AttachObject { Name = insideFolderName, ObjectType = AttachObjType.framework };
 
                                 lst.Add(obj);
                                 folderIndex += 1;
                             }
 
-                            string fileName = Path.GetFileName(substring[0]);
+                            string fileName = Path.GetFileName(fields[0]);
 
-                            if (substring[1] == "DATA")
-                                lst[folderIndex].Children.Add(new AttachObject { Name = fileName, ObjectType = AttachObjType.data, FullPath = substring[0], Parent = lst[folderIndex] });
+                            if (fields[1] == "DATA")
+                                lst[folderIndex].Children.Add(new AttachObject { Name = fileName, ObjectType = AttachObjType.data, FullPath = fields[0], Parent = lst[folderIndex] });
                             else
-                                lst[folderIndex].Children.Add(new AttachObject { Name = fileName, ObjectType = AttachObjType.module, FullPath = substring[0], Parent = lst[folderIndex] });
+                                lst[folderIndex].Children.Add(new AttachObject { Name = fileName, ObjectType = AttachObjType.module, FullPath = fields[0], Parent = lst[folderIndex] });
                         }
                     }catch(Exception ex)
                     {
@@ -212,12 +212,12 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
             }
         }
 
-        public void PropagSelection(AttachObject osHier, SelectionType isSelected)
+        public void PropagSelection(AttachObject osHier, SelectionType selection)
         {
             foreach (AttachObject os in osHier.Children)
-                PropagSelection(os, isSelected);
+                PropagSelection(os, selection);
 
-            osHier.Selected = isSelected;
+            osHier.Selected = selection;
 
         }
         /// <summary>

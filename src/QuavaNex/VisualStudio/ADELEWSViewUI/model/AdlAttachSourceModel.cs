@@ -28,8 +28,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
         /// The workspace's trees are stored as one ';'-separated string; this returns null when the
         /// node is not an AdlWorkSpace.
         /// </summary>
-        public IEnumerable<string> TreeList { get { var ws = _wsNode as AdlWorkSpace; if (ws == null) return null; var wsTreePath = ws.Tree; var trees = wsTreePath.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries); return trees; } }
-        public IEnumerable<string> ParentList { get { var ws = _wsNode as AdlWorkSpace; if (ws == null) return null; var parentPath = ws.Parent; var parents = parentPath.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries); return parents; } }
+        public IEnumerable<string> TreeList { get { var ws = _wsNode as AdlWorkSpace; if (ws == null) return null; return ws.Tree.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries); } }
+        public IEnumerable<string> ParentList { get { var ws = _wsNode as AdlWorkSpace; if (ws == null) return null; return ws.Parent.Split(new[] { ";" }, StringSplitOptions.RemoveEmptyEntries); } }
 
         public string AdlLsFwStatus
         {
@@ -128,7 +128,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
 
                 case SelectionType.Framework:
                     // A framework name shorter than three characters blocks the next page.
-                    return FrameworkName.Length<3?false:true;
+                    return FrameworkName.Length >= 3;
 
                 default:
                     break;

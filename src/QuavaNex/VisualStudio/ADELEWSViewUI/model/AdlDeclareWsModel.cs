@@ -41,7 +41,7 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
         {
             get { return new ObservableCollection<string>(_tcklist); }
             // Setting a non-empty list makes its last entry the level.
-            set { var tmp = value; if (tmp != null) _tcklist = tmp.ToList(); if (_tcklist.Count > 0)newWs.Level = _tcklist[_tcklist.Count - 1]; }
+            set { if (value != null) _tcklist = value.ToList(); if (_tcklist.Count > 0)newWs.Level = _tcklist[_tcklist.Count - 1]; }
         }
 
         public AdlDeclareWsModel(string tckList) : base(null, "")

@@ -43,24 +43,23 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
         public override void RefreshPropertyPane()
         {
             Cursor.Current = Cursors.WaitCursor;
-            Hashtable ht = AdlAdeleServices.Instance.AdlWsInfo;
             // The workspace info entry for this framework name is expected to be "owner;tree"; a
             // missing entry leaves the previous Owner and Tree values untouched.
-            string owner = (string)ht[Name];
+            string wsInfo = (string)AdlAdeleServices.Instance.AdlWsInfo[Name];
 
-            if (!string.IsNullOrEmpty(owner))
+            if (!string.IsNullOrEmpty(wsInfo))
             {
                 // Empty pieces are dropped, so ";tree" yields only one piece and "tree" would be
                 // read as the owner.
-                string[] array = owner.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
-                if (array.Length > 0)
+                string[] parts = wsInfo.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length > 0)
                 {
-                    _owner = array[0];
+                    _owner = parts[0];
                     if (_owner != null) { _owner = _owner.TrimStart(); }
                     // With a single piece only the owner is updated and Tree keeps its last value.
-                    if (array.Length > 1)
+                    if (parts.Length > 1)
                     {
-                        _assocTree = array[1];
+                        _assocTree = parts[1];
                         if (_assocTree != null) { _assocTree = _assocTree.TrimStart(); }
                     }
                 }
@@ -164,13 +163,13 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
                     CatDosCommand cmd = new CatDosCommand("SCM", arg, Common.Package.Resources.Dictionaries.PresentationResources.RemoveElement);
                     // The command runs from the parent folder, as it removes the framework folder
                     // itself.
-                    cmd.WorkingPath = System.IO.Path.GetDirectoryName(this.FullPath);
+                    cmd.WorkingPath = Path.GetDirectoryName(this.FullPath);
 
                     CatToolServices.Instance.ExecuteDosCommand(cmd);
 
                     if (MessageBox.Show("Do you want to clean the runtime view ?", "Delete", MessageBoxButtons.YesNo) == DialogResult.Yes)
                     {
-                        CATWSViewBase.MkmkEngine.MkRtv(" -d");
+                        MkmkEngine.MkRtv(" -d");
                     }
                 }
             }

@@ -87,9 +87,9 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
 
             // The output goes to a temp file with ';' as separator; each line is split on ';'
             // below.
-            string svnCmd = "adl_ds_ws -program -sep ; -out \"" + scmfile + "\"";
+            string command = "adl_ds_ws -program -sep ; -out \"" + scmfile + "\"";
 
-            var cmd = new CatDosCommand("SCM", svnCmd, ADELEWSViewUI_nls.GetWorkspaceStatus);
+            var cmd = new CatDosCommand("SCM", command, ADELEWSViewUI_nls.GetWorkspaceStatus);
             CatToolServices.Instance.ExecuteDosCommand(cmd);
             using(StreamReader sr = new StreamReader(scmfile))
             {
@@ -156,29 +156,29 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI.model
 
             // The "Source Code" group node is always added, even when the workspace is not
             // expanded.
-            var modClass = new TreeNode( "Source Code" );
-            wsNode.Nodes.Add(modClass );
+            var sourceCodeNode = new TreeNode( "Source Code" );
+            wsNode.Nodes.Add(sourceCodeNode );
 
             if (expandLevel > 0)
             {
                 // Expand Modules
                 expandLevel--;
 
-                int nbModules = 0;
-                string[] modArr;
-                GetListOfFrameworks( out modArr, out nbModules );
-                for (int i = 0; i < nbModules; i++)
+                int nbFrameworks = 0;
+                string[] frameworks;
+                GetListOfFrameworks( out frameworks, out nbFrameworks );
+                for (int i = 0; i < nbFrameworks; i++)
                 {
-                    CatwsViewTreeNode modNode;
+                    CatwsViewTreeNode fwNode;
                     // Only the last path segment is kept; the framework is built from the
                     // workspace FullPath plus that short name.
-                    var shortName = System.IO.Path.GetFileName(modArr[i]);
-                    CatFramework module = new AdlFramework( FullPath, shortName, this );
-                    module.GetTreeNode(1, out modNode);
-                    if (modNode != null)
-                        modClass.Nodes.Add(modNode);
+                    var shortName = Path.GetFileName(frameworks[i]);
+                    CatFramework framework = new AdlFramework( FullPath, shortName, this );
+                    framework.GetTreeNode(1, out fwNode);
+                    if (fwNode != null)
+                        sourceCodeNode.Nodes.Add(fwNode);
                 }
-                modClass.Expand();
+                sourceCodeNode.Expand();
             }
             return true;
 

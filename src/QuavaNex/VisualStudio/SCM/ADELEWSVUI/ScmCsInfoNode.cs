@@ -11,7 +11,7 @@ namespace QuavaNex.VisualStudio.SCM.ADELEWSVUI
 	/// "CLOSED", "TRUE" and "FALSE".
 	/// </summary>
 	[Serializable]
-	public class ScmCsInfoNode : QuavaNex.VisualStudio.ADELEWSViewUI.ScmInfoNode
+	public class ScmCsInfoNode : ScmInfoNode
 	{
 		public string _csId;
 		public string _csStatus;
@@ -131,11 +131,11 @@ namespace QuavaNex.VisualStudio.SCM.ADELEWSVUI
 			// node is only attached and made current when this node sits in a tree.
 			ADLEngineUI.AdlMakeCs(out newCs);
 			ADLEngineUI.AdlEditCs(newCs, _csDescr);
-			ScmInfoNode clone = new ScmCsInfoNode(newCs, "OPENED", _csDescr, "FALSE");
+			ScmCsInfoNode clone = new ScmCsInfoNode(newCs, "OPENED", _csDescr, "FALSE");
 			if (Parent != null)
 			{
 				Parent.Nodes.Add(clone);
-				((ScmCsInfoNode) clone)._OnChCs(null, null);
+				clone._OnChCs(null, null);
 			}
 		}
 
@@ -144,20 +144,20 @@ namespace QuavaNex.VisualStudio.SCM.ADELEWSVUI
 		///</summary>
 		public void _OnChangeDescription(object sender, EventArgs e)
 		{
-			CatInputBox w = new CatInputBox();
-			w.Text = "Manage change set";
-			w._Label.Text = "Change set description:";
-			w._TBEdit.Text = _csDescr;
-			if (DialogResult.OK == w.ShowDialog())
+			CatInputBox inputBox = new CatInputBox();
+			inputBox.Text = "Manage change set";
+			inputBox._Label.Text = "Change set description:";
+			inputBox._TBEdit.Text = _csDescr;
+			if (DialogResult.OK == inputBox.ShowDialog())
 			{
 
 				// The engine is updated before the node; if the engine call throws, the node keeps
 				// its old description.
-				ADLEngineUI.AdlEditCs(_csId, w._TBEdit.Text);
-				_csDescr = w._TBEdit.Text;
+				ADLEngineUI.AdlEditCs(_csId, inputBox._TBEdit.Text);
+				_csDescr = inputBox._TBEdit.Text;
 				UpdateNode();
 			}
-			w.Dispose();
+			inputBox.Dispose();
 		}
 		///<summary>
 		///Permet de fermer un cs

@@ -2,6 +2,7 @@
 using System;
 using System.ComponentModel.Design;
 using System.Runtime.InteropServices;
+using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using QuavaNex.VisualStudio.ADELEWSViewUI;
@@ -43,7 +44,7 @@ namespace QuavaNex.VisualStudio.Scm.Package
         {
             var shell = (IVsUIShell)GetService(typeof(SVsUIShell));
             IVsWindowFrame frame;
-            if (shell.FindToolWindow((uint)__VSFINDTOOLWIN.FTW_fForceCreate, ref guid, out frame) == 0 && frame != null)
+            if (shell.FindToolWindow((uint)__VSFINDTOOLWIN.FTW_fForceCreate, ref guid, out frame) == VSConstants.S_OK && frame != null)
                 frame.Show();
         }
     }
