@@ -177,8 +177,8 @@ namespace QuavaNex.VisualStudio.ADELEWSViewUI
             try
             {
                 // Accepted when the folder exists or its parent does. For example, "D:\ws\new"
-                // passes if "D:\ws" exists. An empty text leaves parentDir as "" and is rejected. A root
-                // such as "C:\" gives a null parent and skips the check.
+                // passes if "D:\ws" exists. An empty text leaves parentDir as "" and is rejected. A
+                // root such as "C:\" gives a null parent and skips the check.
                 if (string.IsNullOrEmpty(WorkspaceDirectory) == false)
                     parentDir = Path.GetDirectoryName(WorkspaceDirectory);
                 if (parentDir != null && (string.IsNullOrEmpty(WorkspaceDirectory)
